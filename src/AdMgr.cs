@@ -160,6 +160,7 @@ public class AdMgr : MonoBehaviour
         {
             if (GetBanner == 1)
             {
+                HwAdsCtrl.SetAdUnit(HwConstClass.AdUnitType.Banner, _bannerAdUnits[0]);
             }
 
             if (GetSecondsByCurrentTime() - long.Parse(PlayerPrefs.GetString("HW_InstallTime")) >=

@@ -60,6 +60,7 @@ public class BeginUI : MonoBehaviour
 
         ballBtn.gameObject.SetActive(true);
         GameEvent.evtGameCtrl.AddListener(GameType);
+        UIEvent.evtUICtrl.AddListener(UIType);
 
         aniFrame.transform.localScale = Vector3.one * 0.78f;
         aniFrame_t = aniFrame.transform.DOScale(1.4f, 0.5f).SetLoops(-1, LoopType.Yoyo);
@@ -105,6 +106,7 @@ public class BeginUI : MonoBehaviour
     void OnDestroy()
     {
         GameEvent.evtGameCtrl.RemoveListener(GameType);
+        UIEvent.evtUICtrl.RemoveListener(UIType);
     }
     void AddBall()
     {

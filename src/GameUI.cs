@@ -357,7 +357,7 @@ public class GameUI : MonoBehaviour
 
 	private void GameType(GameProcess type)
 	{
-		if (type == GameProcess.Init)
+		if (type == GameProcess.init)
 		{
 			Time.timeScale = 1f;
 			deadLine.GetComponent<CanvasGroup>().alpha = 0;

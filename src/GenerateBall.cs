@@ -542,6 +542,7 @@ public class GenerateBall : MonoBehaviour
     {
         switch (type)
         {
+            case GameProcess.init: // 回到首页
             case GameProcess.restart: // 重开
                 bool__ = true;
                 isInit = false;

@@ -66,6 +66,7 @@ public class LoadingUICtrl : MonoBehaviour
         // The open-game event is logged only when PlayerData.getFirstInUI returns true.
         if( PlayerData.getFirstInUI() ){
 			GA_Ctrl.GA_EVENT("OpenGame", 1, 1);
+			PlayerData.setFirstInUI();
         }
     }
 

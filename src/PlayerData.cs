@@ -564,9 +564,9 @@ public class PlayerData : MonoBehaviour
     public bool isFirstDay()
     {
         long t = 0;
-        if (PlayerPrefs.HasKey("Hw_InstallTime"))
+        if (PlayerPrefs.HasKey("HW_InstallTime"))
         {
-            t = AdMgr.GetSecondsByCurrentTime() - long.Parse(PlayerPrefs.GetString("Hw_InstallTime"));
+            t = AdMgr.GetSecondsByCurrentTime() - long.Parse(PlayerPrefs.GetString("HW_InstallTime"));
         }
         if (t >= 24 * 3600)
         {

@@ -17,6 +17,7 @@ public class StartClickBtn : MonoBehaviour, IPointerDownHandler, IEventSystemHan
 			if (PlayerData.getFirstInGame())
 			{
 				GA_Ctrl.GA_EVENT("EnterGame", 1, 1);
+				PlayerData.setFirstInGame();
 			}
 			BallProjector.canShoot = false;
 		}

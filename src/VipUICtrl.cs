@@ -97,6 +97,7 @@ public class VipUICtrl : MonoBehaviour {
 			VibratorCtrl.instance.playSound ("点击");
 		});
 		restoreBtn.onClick.AddListener (() => {
+			ZALNERIO.IAPCtrl.RestorePurchases ();
 		});
 		openBtn.onClick.AddListener (() => {
 			ZALNERIO.GA_Ctrl.GA_EVENT ("HomeScreen", "VIPBtn", 1);
@@ -233,6 +234,9 @@ public class VipUICtrl : MonoBehaviour {
 		}
 	}
 	public void Show () {
+		if (PlayerData.Instance.showVIPUI ()) {
+			show ();
+		}
 	}
 
 	[ContextMenu ("show")]

@@ -27,6 +27,11 @@ namespace ZALNERIO
             _Purchaser.BuyProductID(realId);
         }
 
+        public static void RestorePurchases()
+        {
+            _Purchaser.RestorePurchases();
+        }
+
         /// <summary>
         /// 是否会员.
         /// </summary>

@@ -1,0 +1,7 @@
+// Stand-in for the DoozyUI package: only its namespace is used.
+namespace DoozyUI
+{
+    internal static class UIManager
+    {
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Each test starts the game afresh, as a new process would: no saved state, network on, the scene
+    /// the host builds, and the game's static lists empty.
+    /// </summary>
+    public abstract class SceneTest : IDisposable
+    {
+        protected SceneTest(string adConfig = null)
+        {
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            EngineLoop.Reset();
+            GenerateBall.gameObj.Clear();
+            Block.dieBlock.Clear();
+            Block.dieBoxList.Clear();
+            Block.boxCount = 0;
+            GenerateBall.canMove = false;
+            GenerateBall.inBoxAnimation = false;
+            ShootTriger._boolWait = false;
+            BallProjector.canShoot = false;
+            OverUI.hasRevive = false;
+            PauseUI.invideo = false;
+            ChangeMode.mode = 2;
+            foreach (FieldInfo f in typeof(MoPubManager).GetFields()) f.SetValue(null, null);
+            GameAnalyticsSDK.Wrapper.GA_Wrapper.events.Clear();
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            PlayerPrefs.filePath = Path.Combine(Path.GetTempPath(), "game-tests-prefs.json");
+            PlayerPrefs.DeleteAll();
+            Environment.SetEnvironmentVariable("AD_CONFIG_URL", adConfig);
+            Scene.Build();
+        }
+
+        protected static T Get<T>() where T : Component
+        {
+            return (T)Scene.components[typeof(T).Name];
+        }
+
+        /// <summary>Runs host commands, one a line, and returns what they print.</summary>
+        protected static string Run(params string[] commands)
+        {
+            StringWriter output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                foreach (string command in commands) Program.Execute(command, output);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
+        }
+
+        public void Dispose()
+        {
+            Exception e = EngineLoop.lastException;
+            EngineLoop.Reset();
+            Environment.SetEnvironmentVariable("AD_CONFIG_URL", null);
+            Assert.Null(e);
+        }
+    }
+}
