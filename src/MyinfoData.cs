@@ -26,7 +26,6 @@ public static class MyinfoData
     static PriceConfigure price;
     static DiamondAwardConfigure diamondAward;
     static SpeedUpConfigure speedUp;
-    static readonly System.Random random = new System.Random();
 
     static JSONNode Load(string name)
     {
@@ -115,7 +114,7 @@ public static class MyinfoData
             if (rows[i]["score"].AsInt <= score) row = rows[i];
         }
         line = Math.Max(1, row["line"].AsInt);
-        boxLine = random.Next(line);
+        boxLine = UnityEngine.Random.Range(0, line);
         addBall = row["addBall"].AsInt;
         reduce = row["reduce"].AsInt;
     }
