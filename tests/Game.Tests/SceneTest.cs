@@ -34,7 +34,7 @@ namespace Game.Tests
             foreach (FieldInfo f in typeof(MoPubManager).GetFields()) f.SetValue(null, null);
             GameAnalyticsSDK.Wrapper.GA_Wrapper.events.Clear();
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            PlayerPrefs.filePath = Path.Combine(Path.GetTempPath(), "game-tests-prefs.json");
+            PlayerPrefs.filePath = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId + ".json");
             PlayerPrefs.DeleteAll();
             Environment.SetEnvironmentVariable("AD_CONFIG_URL", adConfig);
             Scene.Build();
