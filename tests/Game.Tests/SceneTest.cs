@@ -32,6 +32,7 @@ namespace Game.Tests
             PauseUI.invideo = false;
             ChangeMode.mode = 2;
             foreach (FieldInfo f in typeof(MoPubManager).GetFields()) f.SetValue(null, null);
+            ((System.Collections.Generic.HashSet<string>)typeof(MoPubAndroid).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             GameAnalyticsSDK.Wrapper.GA_Wrapper.events.Clear();
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             PlayerPrefs.filePath = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId + ".json");
