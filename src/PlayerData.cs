@@ -662,6 +662,13 @@ public class PlayerData : MonoBehaviour
             PlayerPrefs.SetInt(allBoxVideoCount, 0);
             PlayerPrefs.SetInt(allGiftVideoCount, 0);
         }
+        if (isOtherDayValue)
+        {
+            System.DateTime now = System.DateTime.Now;
+            PlayerPrefs.SetInt(yeartag, now.Year);
+            PlayerPrefs.SetInt(monthtag, now.Month);
+            PlayerPrefs.SetInt(daytag, now.Day);
+        }
     }
 
     /// <summary>
