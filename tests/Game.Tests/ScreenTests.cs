@@ -184,6 +184,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WithNoVideoTheWaitGivesUpAfterFiveSecondsAndADeclinedPromptStaysAway()
+        {
+            Run("net off", "wait 5", "tap", "wait 30", "net on", "click AwardUI.awardBtn", "wait 1", "net off", "click GetAwardUI.getAnotherBtn", "wait 4");
+            Assert.True(Shown(Get<NetWorkOnUICtrl>()));
+            Run("wait 4");
+            Assert.False(Shown(Get<NetWorkOnUICtrl>()));
+            Assert.True(Shown(Get<AwardUI>()));
+            Assert.Equal(0, PlayerData.Instance.diamond.Value);
+
+            NetWorkOffUICtrl offline = Get<NetWorkOffUICtrl>();
+            Run("focus", "wait 1", "click NetWorkOffUICtrl.noBtn", "wait 1", "focus", "wait 1");
+            Assert.False(Shown(offline));
+        }
+
+        [Fact]
         public void SmallPartsCountFramesReturnEffectsFollowTheBestAndResetDailyCounters()
         {
             PlayAndHit();
