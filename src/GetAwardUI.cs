@@ -84,11 +84,12 @@ public class GetAwardUI : MonoBehaviour
 		if (type == UIProcess.getAward)
 		{
 			PlayerData.Instance.isVIP();
-			// Each time the panel opens, network status alone decides the button, whatever the
-			// daily check in Start set.
-			getAnotherBtn.gameObject.SetActive(NetworkStatus.isNetworkStatus());
+			// Each time the panel opens, the button needs the network and no extra claim today.
+			getAnotherBtn.gameObject.SetActive(NetworkStatus.isNetworkStatus() && PlayerData.GetDayExtraAward() != DateTime.Now.Day);
 			VibratorCtrl.instance.playSound("奖励");
-			// This adds the last rolled r again on each opening; it is 0 until the first claim.
+			// The free reward is rolled on each opening.
+			r = UnityEngine.Random.Range(int.Parse(MyinfoData.getDiamondAwardConfigure().awardMin), int.Parse(MyinfoData.getDiamondAwardConfigure().awardMax));
+			diamondCount.text = "+" + r.ToString();
 			PlayerData.addDiamond(r);
 			ZALNERIO.GA_Ctrl.GA_EVENT("SettlementScreen", "CoinWatchVideo", GameUI.Instance.score.Value);
 			canvasGroup.DOFade(1, 0.5f);
