@@ -204,5 +204,114 @@ namespace Game.Tests
             Assert.True(Shown<GetAwardUI>());
             Assert.False(Get<GetAwardUI>().getAnotherBtn.gameObject.activeSelf);
         }
+    
+        static Block PlaceBlock(int line)
+        {
+            Transform go = PoolManager.Pools["p"].Spawn(Get<GenerateBall>().BlockPerfab_0, new Vector2(2.5f, GetBlockPosition.getTopY(line)), Quaternion.identity);
+            go.GetComponent<Block>().init(BlockType.block, 0, 0);
+            GenerateBall.gameObj.Add(go.gameObject);
+            return go.GetComponent<Block>();
+        }
+
+        [Fact]
+        public void WithoutAVideoBoxesGiveSmallWindowsByTheBoardsHeight()
+        {
+            Application.internetReachability = NetworkReachability.NotReachable;
+            BoxInfo info = null;
+            GenerateBall.evtBox.AddListener(i => info = i);
+            Run("wait 5");
+            foreach (int line in new[] { 3, 6, 7 })
+            {
+                PlaceBlock(line);
+                Block box = PlaceBox(2, 4, 10);
+                box.ReduceScore(box.getCount());
+                GenerateBall.instance.clearBox();
+                Run("wait 1.5");
+                Assert.Equal(BoxType.small, box.boxType);
+                Assert.Equal(BoxTask.complete, info.boxTask);
+                Assert.False(info.clearTopLine);
+                Assert.Equal(line == 6 ? 4 : 0, info.ballCount);
+                Assert.Equal(line == 6 ? 0 : 5, info.score);
+                WaitFor(() => !GenerateBall.inBoxAnimation);
+                Run("wait 3");
+            }
+        }
+
+        [Fact]
+        public void NewRowsAlternateFiveAndSixColumnsWithABlockEachAndOneBoxAtATime()
+        {
+            UnityEngine.Random.InitState(5);
+            Run("wait 5");
+            int width = 5, props = 0, boxes = 0;
+            for (int row = 0; row < 25; row++)
+            {
+                GenerateBall.canMove = true;
+                Run("wait 0.1");
+                List<GameObject> spawned = GenerateBall.gameObj.Where(go => go.transform.position.y == GetBlockPosition.getTopY(1)).ToList();
+                List<float> columns = Enumerable.Range(1, width).Select(c => GetBlockPosition.GetTypeLenth(c, width).x).ToList();
+                Assert.All(spawned, go => Assert.Contains(go.transform.position.x, columns));
+                Assert.Equal(spawned.Count, spawned.Select(go => go.transform.position.x).Distinct().Count());
+                Assert.Contains(spawned, go => go.GetComponent<Block>() != null && go.GetComponent<Block>().type == BlockType.block);
+                props += spawned.Count(go => go.GetComponent<Prop>() != null);
+                boxes += spawned.Count(go => go.GetComponent<Block>() != null && go.GetComponent<Block>().type == BlockType.box);
+                Assert.True(Blocks().Count(b => b.type == BlockType.box) <= 1);
+                width = 11 - width;
+            }
+            Assert.True(props > 0);
+            Assert.Equal(1, boxes);
+        }
+
+        [Fact]
+        public void OnlyABlockPastTheTopLineEndsTheRun()
+        {
+            UnityEngine.Random.InitState(2);
+            Run("wait 5", "tap");
+            GenerateBall.gameObj.First(go => go.GetComponent<Prop>() != null).transform.position = new Vector2(0, GetBlockPosition.getTopY(9));
+            WaitFor(() => GenerateBall.turnCount == 2);
+            Run("wait 0.5");
+            Assert.True(Get<BallProjector>().running);
+            PlaceBlock(8);
+            WaitFor(() => GenerateBall.turnCount == 3);
+            Run("wait 0.5");
+            Assert.False(Get<BallProjector>().running);
+            Run("wait 0.6");
+            Assert.True(Shown<OverUI>());
+        }
+
+        [Fact]
+        public void ABlockTakesAtMostItsCountAndABrokenBoxLeavesForTheRewardList()
+        {
+            Run("wait 5");
+            Block block = PlaceBlock(3);
+            int count = block.getCount();
+            block.ReduceScore(count + 5);
+            block.ReduceScore(1);
+            Assert.Equal(count, Score);
+            Assert.Equal(new[] { block }, Block.dieBlock);
+
+            Block box = PlaceBox(4, 1, 1);
+            Assert.Equal(1, Block.boxCount);
+            box.ReduceScore(box.getCount());
+            Assert.Equal(0, Block.boxCount);
+            Assert.Equal(new[] { box }, Block.dieBoxList);
+            Assert.DoesNotContain(box.gameObject, GenerateBall.gameObj);
+        }
+
+        [Fact]
+        public void BallsCountHandledContactsAndBounceOffBlocks()
+        {
+            Run("wait 5", "click BeginUI.ballBtn", "wait 0.02");
+            Ball dropped = Ball.Balls.First(b => b.getMyLayer() == LayerCtrl.Instance.selectedProjectBallLayer);
+            EngineLoop.Contact(dropped.gameObject, Blocks()[0].gameObject, Vector2.up);
+            Assert.Equal(0, dropped.count);
+
+            Run("wait 1", "tap", "wait 0.1");
+            Ball ball = Ball.Balls.First(b => b.getMyLayer() == BallLayer);
+            Assert.Equal(0f, ball.rigid.gravityScale);
+            Run("hit " + GenerateBall.gameObj.IndexOf(Blocks()[0].gameObject));
+            Assert.Equal(1, ball.count);
+            Assert.Equal(Ball.gravityScale, ball.rigid.gravityScale);
+            Assert.True(ball.rigid.velocity.y > 0);
+        }
     }
 }
