@@ -931,7 +931,7 @@ public class GenerateBall : MonoBehaviour
             PoolManager.Pools["p"].Spawn(clearTopRed, vect, Quaternion.identity);
         }       
         VibratorCtrl.instance.playSound("消除顶行");
-        foreach (var blockObject in gameObj)
+        foreach (var blockObject in gameObj.ToArray())
         {
             // This is an exact float comparison, so only objects whose y equals getTopY(line)
             // exactly are cleared.

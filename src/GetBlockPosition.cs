@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Board geometry. New rows appear on the spawn row (line 1) and rise one line a turn; line 8 is the
-/// top line, and a block above it ends the run. Rows of 5 sit between the columns of rows of 6.
+/// Board geometry. New rows appear on the spawn row (line 1) and rise one line a turn; topLine (8) is
+/// the last line, and a block above it ends the run. Rows of 5 sit between the columns of rows of 6.
 /// Positions are exact binary fractions, so lines compare equal after the rows have risen.
 /// </summary>
 public static class GetBlockPosition
@@ -17,13 +17,18 @@ public static class GetBlockPosition
 	/// </summary>
 	static float spawnY = -4.75f;
 
-	public static int line7 = 7;
-	public static int line8 = 8;
+	public static int topLine = 8;
 
 	/// <summary>
 	/// A board whose highest block is above this line is in danger.
 	/// </summary>
 	public static int deathLine = 5;
+
+	/// <summary>
+	/// The two highest lines of a board out of danger, whose blocks a box may clear.
+	/// </summary>
+	public static int line7 = 4;
+	public static int line8 = 5;
 
 	/// <summary>
 	/// Lines where a box takes points off the blocks instead of giving balls.

@@ -30,7 +30,7 @@ public class ShootTriger : MonoBehaviour
 		yield return new WaitForSeconds(0.3f);
 		foreach (GameObject go in GenerateBall.gameObj)
 		{
-			if (go.GetComponent<Block>() != null && GetBlockPosition.getMaxLine(go.transform.position.y) > GetBlockPosition.line8)
+			if (go.GetComponent<Block>() != null && GetBlockPosition.getMaxLine(go.transform.position.y) > GetBlockPosition.topLine)
 			{
 				GameEvent.evtGameCtrl.Invoke(GameProcess.over);
 				UIEvent.evtUICtrl.Invoke(UIProcess.over);

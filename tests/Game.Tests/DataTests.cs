@@ -107,9 +107,8 @@ namespace Game.Tests
                 Assert.True(GetBlockPosition.getCurrentLine(y, line));
                 Assert.Equal(line + 1, GetBlockPosition.getMaxLine(y + GetBlockPosition.height));
             }
-            Assert.InRange(GetBlockPosition.getTopY(GetBlockPosition.line8), 1.8f, 2.6f);
-            Assert.True(GetBlockPosition.getTopY(GetBlockPosition.line8 + 1) > 3f);
-            Assert.True(GetBlockPosition.getTopY(GetBlockPosition.line7) < 1.8f);
+            Assert.InRange(GetBlockPosition.getTopY(GetBlockPosition.topLine), 1.8f, 2.6f);
+            Assert.True(GetBlockPosition.getTopY(GetBlockPosition.topLine + 1) > 3f);
         }
     }
 }

@@ -152,7 +152,7 @@ namespace Game.Tests
         {
             Run("wait 5", "tap");
             WaitFor(Shown<OverUI>);
-            Assert.Contains(Blocks(), b => GetBlockPosition.getMaxLine(b.transform.position.y) > GetBlockPosition.line8);
+            Assert.Contains(Blocks(), b => GetBlockPosition.getMaxLine(b.transform.position.y) > GetBlockPosition.topLine);
             Assert.False(Get<BallProjector>().running);
 
             Run("click OverUI.reviveBtn1", "wait 0.1");
@@ -235,6 +235,24 @@ namespace Game.Tests
                 WaitFor(() => !GenerateBall.inBoxAnimation);
                 Run("wait 3");
             }
+        }
+
+        [Fact]
+        public void WithAVideoTwoBlocksOnTheTopSafeLineAreCleared()
+        {
+            BoxInfo info = null;
+            GenerateBall.evtBox.AddListener(i => info = i);
+            Run("wait 5");
+            Block left = PlaceBlock(GetBlockPosition.line8);
+            Block right = PlaceBox(GetBlockPosition.line8, 4, 10);
+            Block box = PlaceBox(2, 4, 10);
+            box.ReduceScore(box.getCount());
+            GenerateBall.instance.clearBox();
+            WaitFor(() => info != null && info.boxTask == BoxTask.complete);
+            Assert.True(info.clearTopLine);
+            WaitFor(() => !GenerateBall.inBoxAnimation);
+            Assert.DoesNotContain(left.gameObject, GenerateBall.gameObj);
+            Assert.DoesNotContain(right.gameObject, GenerateBall.gameObj);
         }
 
         [Fact]

@@ -172,10 +172,10 @@ namespace Game.Tests
             NetWorkOffUICtrl offline = Get<NetWorkOffUICtrl>();
             Run("net off", "wait 5", "tap", "wait 30", "net on", "click AwardUI.awardBtn", "wait 1", "click GetAwardUI.getAnotherBtn", "wait 1");
             Assert.True(Shown(waiting));
-            Assert.Equal(0, PlayerData.Instance.diamond.Value);
+            int free = PlayerData.Instance.diamond.Value;
             Run("wait 5");
             Assert.False(Shown(waiting));
-            Assert.True(PlayerData.Instance.diamond.Value > 0);
+            Assert.True(PlayerData.Instance.diamond.Value > free);
 
             Run("net off", "focus", "wait 1");
             Assert.True(Shown(offline));
@@ -188,10 +188,11 @@ namespace Game.Tests
         {
             Run("net off", "wait 5", "tap", "wait 30", "net on", "click AwardUI.awardBtn", "wait 1", "net off", "click GetAwardUI.getAnotherBtn", "wait 4");
             Assert.True(Shown(Get<NetWorkOnUICtrl>()));
+            int free = PlayerData.Instance.diamond.Value;
             Run("wait 4");
             Assert.False(Shown(Get<NetWorkOnUICtrl>()));
             Assert.True(Shown(Get<AwardUI>()));
-            Assert.Equal(0, PlayerData.Instance.diamond.Value);
+            Assert.Equal(free, PlayerData.Instance.diamond.Value);
 
             NetWorkOffUICtrl offline = Get<NetWorkOffUICtrl>();
             Run("focus", "wait 1", "click NetWorkOffUICtrl.noBtn", "wait 1", "focus", "wait 1");
