@@ -148,12 +148,6 @@ public class AwardUI : MonoBehaviour
         });
 
         UIEvent.evtUICtrl.AddListener(UIType);
-
-        if (AdMgr.Instance.isBannerAdLoaded && showBanner)
-        {
-            showBanner = false;
-            AdMgr.Instance.ShowBanner();
-        }
     }
 
     void OnDestroy()
@@ -196,6 +190,11 @@ public class AwardUI : MonoBehaviour
             case UIProcess.award:
                 {
                     PlayerData.setPlayCount(1);
+                    if (AdMgr.Instance.isBannerAdLoaded && showBanner)
+                    {
+                        showBanner = false;
+                        AdMgr.Instance.ShowBanner();
+                    }
                     ZALNERIO.GA_Ctrl.GA_EVENT("PlayCount", PlayerData.getPlayCount(), 1);
 
                     ZALNERIO.GA_Ctrl.GA_EVENT("SettlementScreen", "Show", GameUI.Instance.score.Value);
