@@ -83,6 +83,11 @@ public class Purchaser : IStoreListener
             else
             {
                 Debug.Log("UnityIAP BuyProductID: FAIL. Not purchasing product, either is not found or is not available for purchase");
+                if (IapResult != null)
+                {
+                    IapResult(false);
+                    IapResult = null;
+                }
             }
         }
         else
@@ -179,6 +184,11 @@ public class Purchaser : IStoreListener
     public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
     {
         Debug.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}", product.definition.storeSpecificId, failureReason));
+        if (IapResult != null)
+        {
+            IapResult(false);
+            IapResult = null;
+        }
     }
 
     public void checkReceipt()

@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): a store that lists the configured products, answers every purchase as declined and pays only when a test calls UnityPurchasing.DeliverPurchase.
+// Stand-in for Unity IAP (UnityEngine.Purchasing): a store that lists the configured products, answers every purchase as declined at the next frame and pays only when a test calls UnityPurchasing.DeliverPurchase.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -219,7 +219,7 @@ namespace UnityEngine.Purchasing
                     return;
                 }
                 Debug.Log("UnityPurchasing: payment for " + product.definition.storeSpecificId + " declined");
-                owner.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+                EngineLoop.NextFrame(() => owner.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
             }
         }
 
