@@ -33,6 +33,11 @@ namespace Game.Tests
             ChangeMode.mode = 2;
             foreach (FieldInfo f in typeof(MoPubManager).GetFields()) f.SetValue(null, null);
             ((System.Collections.Generic.HashSet<string>)typeof(MoPubAndroid).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            foreach (PropertyInfo p in typeof(AdMgr).GetProperties(BindingFlags.Public | BindingFlags.Static)) p.SetValue(null, Activator.CreateInstance(p.PropertyType));
+            foreach (FieldInfo f in typeof(AdMgr).Assembly.GetType("HwAdsCtrl").GetFields(BindingFlags.NonPublic | BindingFlags.Static)) f.SetValue(null, null);
+            typeof(Purchaser).GetField("m_StoreController", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(ZALNERIO.IAPCtrl).GetField("_Purchaser", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Purchaser());
+            ((UnityEngine.SocialPlatforms.LocalUser)Social.localUser).authenticated = false;
             GameAnalyticsSDK.Wrapper.GA_Wrapper.events.Clear();
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             PlayerPrefs.filePath = Path.Combine(Path.GetTempPath(), "game-tests-prefs-" + Environment.ProcessId + ".json");
