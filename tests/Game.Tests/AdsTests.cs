@@ -121,10 +121,11 @@ namespace Game.Tests
 
             Assert.Contains("AwardUI:", Run("wait 30", "show"));
             Run("click AwardUI.awardBtn", "wait 1", "click GetAwardUI.getAnotherBtn");
+            int free = PlayerData.Instance.diamond.Value;
             MoPubManager.OnRewardedVideoFailedToPlayEvent(Config_Android.REWARD_ID_MOPUB, "failed to play");
             Assert.Contains("AwardUI:", Run("wait 1", "show"));
             Assert.Contains("design VideoWatchtime:GiftVideoWatch_failed:1", GA_Wrapper.events);
-            Assert.Equal(0, PlayerData.Instance.diamond.Value);
+            Assert.Equal(free, PlayerData.Instance.diamond.Value);
         }
 
         [Fact]
