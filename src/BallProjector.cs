@@ -36,6 +36,11 @@ public class BallProjector : MonoBehaviour
 	/// </summary>
 	public bool running;
 
+	/// <summary>
+	/// True from the start tap to going home; a resume (go) before the start tap fires nothing.
+	/// </summary>
+	private bool inRun;
+
 	private Queue<Ball> waitForProject = new Queue<Ball>();
 	private float fireTime;
 
@@ -61,6 +66,11 @@ public class BallProjector : MonoBehaviour
 		{
 			case GameProcess.play:
 			case GameProcess.go:
+				if (type == GameProcess.go && !inRun)
+				{
+					break;
+				}
+				inRun = true;
 				running = true;
 				setShooting();
 				break;
@@ -68,6 +78,7 @@ public class BallProjector : MonoBehaviour
 				running = false;
 				break;
 			case GameProcess.init:
+				inRun = false;
 				running = false;
 				canShoot = false;
 				waitForProject.Clear();
@@ -106,6 +117,11 @@ public class BallProjector : MonoBehaviour
 		if (Ball.Balls.Count == 0 || !allWaiting())
 		{
 			return;
+		}
+		if (ChangeMode.mode == 2)
+		{
+			// The rise between turns runs at 1; a mode 2 turn runs at the player's current speed.
+			Time.timeScale = PlayerData.Instance.currentTimeSpeed.Value;
 		}
 		foreach (Ball ball in Ball.Balls.ToArray())
 		{

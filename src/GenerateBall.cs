@@ -508,6 +508,15 @@ public class GenerateBall : MonoBehaviour
             }
         }
         Block.dieBlock.Clear();
+        // A box broken in the turn that ended the last run is not paid in the next one.
+        for (int i = Block.dieBoxList.Count - 1; i >= 0; i--)
+        {
+            if (PoolManager.Pools["p"].IsSpawned(Block.dieBoxList[i].transform))
+            {
+                PoolManager.Pools["p"].Despawn(Block.dieBoxList[i].transform);
+            }
+        }
+        Block.dieBoxList.Clear();
     }
 
     void Destroy_init()

@@ -30,7 +30,10 @@ namespace Game.Tests
         internal static string PlayToGameOver()
         {
             UnityEngine.Random.InitState(1);
-            return Run("wait 5", "click BeginUI.ballBtn", "wait 1", "tap", "wait 18", "show");
+            Run("wait 5", "click BeginUI.ballBtn", "wait 1", "tap");
+            string shown = "";
+            for (int i = 0; i < 60 && !shown.Contains("OverUI:"); i++) shown = Run("wait 0.5", "show");
+            return shown;
         }
 
         [Fact]

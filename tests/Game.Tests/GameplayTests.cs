@@ -142,6 +142,10 @@ namespace Game.Tests
             Assert.Equal(3.3f, PlayerData.Instance.timeSpeed.Value);
             GameUI.addScore(60);
             Assert.Contains("aniScore=NEW RECORD!", Run("wait 0.5", "show"));
+            float speed = PlayerData.Instance.currentTimeSpeed.Value;
+            WaitFor(() => GenerateBall.turnCount == 2);
+            WaitFor(() => Ball.Balls.Any(b => b.getMyLayer() == BallLayer));
+            Assert.Equal(speed, Time.timeScale);
 
             WaitFor(() => Blocks().Any(b => b.transform.position.y >= 1.8f && b.transform.position.y < 2.6f));
             Assert.Contains("danger line", Run("wait 0.02", "show"));
@@ -184,7 +188,11 @@ namespace Game.Tests
             Assert.NotEqual(0, skin);
             Assert.Contains(skin, PlayerData.GetHasBallSkin());
 
+            Block pending = PlaceBox(3, 5, 10);
+            Block.dieBoxList.Add(pending);
             Run("click AwardUI.againBtn", "wait 5");
+            Assert.Empty(Block.dieBoxList);
+            Assert.False(pending.gameObject.activeSelf);
             Assert.Equal(2, GenerateBall.gameObj.Select(go => go.transform.position.y).Distinct().Count());
             Assert.Equal(0, Score);
             Run("tap");

@@ -60,6 +60,10 @@ namespace Game.Tests
             Assert.True(Shown(Get<BeginUI>()));
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal(0, GameUI.Instance.score.Value);
+
+            Run("wait 4", "click GameUI.settingBtn", "wait 0.5", "click PauseUI.goonBtn", "wait 1");
+            Assert.False(Get<BallProjector>().running);
+            Assert.True(BallProjector.canShoot);
         }
 
         [Fact]
@@ -170,7 +174,7 @@ namespace Game.Tests
         {
             NetWorkOnUICtrl waiting = Get<NetWorkOnUICtrl>();
             NetWorkOffUICtrl offline = Get<NetWorkOffUICtrl>();
-            Run("net off", "wait 5", "tap", "wait 30", "net on", "click AwardUI.awardBtn", "wait 1", "click GetAwardUI.getAnotherBtn", "wait 1");
+            Run("net off", "wait 5", "tap", "wait 30", "net on", "click AwardUI.awardBtn", "net off", "wait 1", "net on", "click GetAwardUI.getAnotherBtn", "wait 1");
             Assert.True(Shown(waiting));
             int free = PlayerData.Instance.diamond.Value;
             Run("wait 5");
@@ -186,7 +190,7 @@ namespace Game.Tests
         [Fact]
         public void WithNoVideoTheWaitGivesUpAfterFiveSecondsAndADeclinedPromptStaysAway()
         {
-            Run("net off", "wait 5", "tap", "wait 30", "net on", "click AwardUI.awardBtn", "wait 1", "net off", "click GetAwardUI.getAnotherBtn", "wait 4");
+            Run("net off", "wait 5", "tap", "wait 30", "net on", "click AwardUI.awardBtn", "net off", "wait 1", "click GetAwardUI.getAnotherBtn", "wait 4");
             Assert.True(Shown(Get<NetWorkOnUICtrl>()));
             int free = PlayerData.Instance.diamond.Value;
             Run("wait 4");

@@ -83,7 +83,7 @@ namespace Game.Tests
             AppStoreScoreUICtrl prompt = Get<AppStoreScoreUICtrl>();
             Run("wait 5");
             PlayerData.setOneDayAleadyShow(false);
-            Run("wait 280");
+            Run("wait 300");
             AdsTests.PlayToGameOver();
             Run("click OverUI.continueBtn", "wait 1", "click AwardUI.againBtn", "wait 1");
             Assert.Equal(1f, prompt.canvasGroup.alpha);
