@@ -43,6 +43,9 @@ namespace Host
                 case "toggle":
                     Toggle(arg, output);
                     break;
+                case "drag":
+                    Drag(float.Parse(arg, CultureInfo.InvariantCulture), output);
+                    break;
                 case "tap":
                     ((StartClickBtn)Scene.components["StartClickBtn"]).OnPointerDown(new PointerEventData());
                     break;
@@ -63,8 +66,8 @@ namespace Host
                     break;
                 case "pause":
                     bool on = arg == "on";
-                    EngineLoop.SendToAll(on ? "OnApplicationFocus" : "OnApplicationPause", !on);
-                    EngineLoop.SendToAll(on ? "OnApplicationPause" : "OnApplicationFocus", on);
+                    EngineLoop.SendToAll(on ? "OnApplicationFocus" : "OnApplicationPause", false);
+                    EngineLoop.SendToAll(on ? "OnApplicationPause" : "OnApplicationFocus", true);
                     break;
                 default:
                     output.WriteLine("unknown command: " + line);
@@ -86,7 +89,13 @@ namespace Host
 
         private static bool Pressable(Selectable control)
         {
-            if (!control.gameObject.activeInHierarchy || !control.enabled || !control.interactable) return false;
+            return control.enabled && control.interactable && TakesInput(control);
+        }
+
+        /// <summary>Shown, and on no screen that blocks input.</summary>
+        private static bool TakesInput(Component control)
+        {
+            if (!control.gameObject.activeInHierarchy) return false;
             for (Transform t = control.transform; t != null; t = t.parent)
             {
                 CanvasGroup cg = t.GetComponent<CanvasGroup>();
@@ -95,19 +104,33 @@ namespace Host
             return true;
         }
 
-        /// <summary>Turns on the language item of that language; the others go off, as in a toggle group.</summary>
+        /// <summary>Turns on the language item of that language; its toggle group turns the others off.</summary>
         private static void Toggle(string language, TextWriter output)
         {
             LanguageItemCtrl[] items = Scene.components["LanguageCtrl"].GetComponentsInChildren<LanguageItemCtrl>();
             LanguageItemCtrl chosen = items.FirstOrDefault(i => i.language.ToString() == language);
             if (chosen == null) output.WriteLine("no language " + language);
             else if (!Pressable(chosen.toggle)) output.WriteLine("not clickable: " + language);
-            else
+            else chosen.toggle.isOn = true;
+        }
+
+        /// <summary>Drags the ball-skin carousel by that distance over ten frames, then lets go, as the scene's drag events do.</summary>
+        private static void Drag(float distance, TextWriter output)
+        {
+            BallSkinUI skins = (BallSkinUI)Scene.components["BallSkinUI"];
+            if (!TakesInput(skins))
             {
-                foreach (LanguageItemCtrl item in items)
-                    if (item != chosen) item.toggle.isOn = false;
-                chosen.toggle.isOn = true;
+                output.WriteLine("not draggable: BallSkinUI");
+                return;
             }
+            skins.BeginDrog();
+            for (int i = 0; i < 10; i++)
+            {
+                skins.gridLayoutPanel.transform.localPosition += new Vector3(distance / 10, 0);
+                skins.Drog();
+                EngineLoop.RunFrames(1);
+            }
+            skins.EndDrog();
         }
 
         /// <summary>Every ball in play touches board object i, as the physics engine would report it.</summary>

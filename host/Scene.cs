@@ -96,6 +96,7 @@ namespace Host
             vip.pauseOpenBtn.transform.parent = components["PauseUI"].transform;
             LanguageCtrl language = (LanguageCtrl)components["LanguageCtrl"];
             language.openBtn.transform.parent = components["SettingUI"].transform;
+            ToggleGroup languages = language.gameObject.AddComponent<ToggleGroup>();
             foreach (Language l in Enum.GetValues(typeof(Language)))
             {
                 if (l == Language.none) continue;
@@ -103,6 +104,7 @@ namespace Host
                 item.transform.parent = language.transform;
                 item.language = l;
                 Wire(item);
+                item.toggle.group = languages;
             }
             NetWorkOnUICtrl netOn = (NetWorkOnUICtrl)components["NetWorkOnUICtrl"];
             GameObject loading = new GameObject("loading");
@@ -218,7 +220,7 @@ namespace Host
         private static Image Skin(Component owner, int index)
         {
             Image image = Child<Image>(owner.gameObject, "skin" + index);
-            Child<Transform>(image.gameObject, "Lock");
+            if (index > 0) Child<Transform>(image.gameObject, "Lock");
             return image;
         }
     }

@@ -142,8 +142,9 @@ namespace UnityEngine
                 if (values == null || loadedFrom != filePath)
                 {
                     loadedFrom = filePath;
-                    values = File.Exists(filePath)
-                        ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(filePath))
+                    string saved = File.Exists(filePath) ? File.ReadAllText(filePath) : "";
+                    values = saved.Trim().Length > 0
+                        ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(saved)
                         : new Dictionary<string, JsonElement>();
                 }
                 return values;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI (Graphic, Image, Text, Button, Toggle), UnityEngine.Events (UnityEvent)
+// Stand-in for UnityEngine.UI (Graphic, Image, Text, Button, Toggle, ToggleGroup), UnityEngine.Events (UnityEvent)
 // and UnityEngine.EventSystems (pointer-down handler): state only, nothing is drawn.
 using System.Collections.Generic;
 
@@ -71,8 +71,9 @@ namespace UnityEngine.UI
 
         public ToggleEvent onValueChanged = new ToggleEvent();
         private bool _isOn;
+        private ToggleGroup _group;
 
-        /// <summary>A change tells onValueChanged.</summary>
+        /// <summary>A change tells onValueChanged; one turned on first turns the others of its group off.</summary>
         public bool isOn
         {
             get { return _isOn; }
@@ -80,9 +81,33 @@ namespace UnityEngine.UI
             {
                 if (_isOn == value) return;
                 _isOn = value;
+                if (value && _group != null)
+                {
+                    foreach (Toggle other in _group.toggles.ToArray())
+                    {
+                        if (other != this) other.isOn = false;
+                    }
+                }
                 onValueChanged.Invoke(value);
             }
         }
+
+        public ToggleGroup group
+        {
+            get { return _group; }
+            set
+            {
+                if (_group != null) _group.toggles.Remove(this);
+                _group = value;
+                if (value != null) value.toggles.Add(this);
+            }
+        }
+    }
+
+    /// <summary>Toggles of which at most one is on.</summary>
+    public class ToggleGroup : MonoBehaviour
+    {
+        internal readonly List<Toggle> toggles = new List<Toggle>();
     }
 }
 

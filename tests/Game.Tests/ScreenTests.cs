@@ -74,16 +74,17 @@ namespace Game.Tests
             Run("wait 5", "click BeginUI.ballSkinBtn", "wait 1");
             Assert.True(Shown(skins));
             Assert.Equal("2/21", skins.count.text);
+            Assert.Null(skins.ballSkin[0].transform.Find("Lock"));
             Assert.False(skins.ballSkin[3].transform.Find("Lock").gameObject.activeSelf);
             Assert.True(skins.ballSkin[4].transform.Find("Lock").gameObject.activeSelf);
 
-            Roll(skins, 4);
+            Run("drag -1100", "wait 1");
             Run("click BallSkinUI.chooseBtn", "wait 1");
             Assert.Equal(0, PlayerData.GetCurBallSkin());
             Assert.True(Shown(skins));
 
             Assert.Same(PlayerData.Instance.ballSkinList[0], Ball.Balls[0].SR.sprite);
-            Roll(skins, 3);
+            Run("drag 300", "wait 1");
             Run("click BallSkinUI.chooseBtn", "wait 2");
             Assert.Equal(3, PlayerData.GetCurBallSkin());
             Assert.False(Shown(skins));
@@ -92,13 +93,6 @@ namespace Game.Tests
             Assert.Same(PlayerData.Instance.ballSkinList[3], ball.SR.sprite);
         }
 
-        /// <summary>Drags the carousel to that skin and lets go.</summary>
-        private static void Roll(BallSkinUI skins, int skin)
-        {
-            skins.gridLayoutPanel.transform.localPosition = new Vector3(2780f - skin * 282.1f, 0);
-            skins.EndDrog();
-            Run("wait 1");
-        }
 
         [Fact]
         public void BackgroundScreenOpensAndReturns()
@@ -149,6 +143,8 @@ namespace Game.Tests
                 Run("click SettingUI.resetLanguageBtn");
                 Assert.Equal(Language.Japanese, PlayerData.Instance.CurrentLanguage.Value);
                 Assert.Equal((int)Language.Japanese, PlayerPrefs.GetInt("languege"));
+                Run("click LanguageCtrl.openBtn", "wait 1", "toggle German");
+                Assert.Equal(Language.German, PlayerData.Instance.CurrentLanguage.Value);
             }
             finally
             {
@@ -181,7 +177,7 @@ namespace Game.Tests
             Assert.False(Shown(waiting));
             Assert.True(PlayerData.Instance.diamond.Value > free);
 
-            Run("net off", "focus", "wait 1");
+            Run("net off", "pause on", "pause off", "wait 1");
             Assert.True(Shown(offline));
             Assert.Contains("open ", Run("click NetWorkOffUICtrl.setBtn", "wait 1"));
             Assert.False(Shown(offline));

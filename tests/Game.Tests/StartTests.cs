@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using GameAnalyticsSDK.Wrapper;
 using UnityEngine;
@@ -25,6 +26,12 @@ namespace Game.Tests
             Assert.Equal(2, GenerateBall.gameObj.Select(go => go.transform.position.y).Distinct().Count());
             Assert.Single(Ball.Balls);
             Assert.Contains("addBall=+5 BALLS", shown);
+
+            PlayerPrefs.filePath = Path.GetTempFileName();
+            ScreenTests.Restart();
+            Run("wait 5");
+            Assert.Equal(1, PlayerPrefs.GetInt("ball_0"));
+            File.Delete(PlayerPrefs.filePath);
         }
     }
 }
