@@ -107,7 +107,7 @@ internal static class HwAdsCtrl
     public static void ShowRewardedVideo(RewardType type, Action<RewardType, bool> onComplete)
     {
         rewardType = type;
-        Debug.Log("setvideo ShowRewardVideoAd 111 :" + _rewardedVideoAd != null);
+        Debug.Log("setvideo ShowRewardVideoAd 111 :" + (_rewardedVideoAd != null));
         Debug.Log("setvideo showrewardvideoad 111 : isloaded:" + (_rewardedVideoAd != null && _rewardedVideoAd.IsRewardLoaded()));
         if (_rewardedVideoAd != null && _rewardedVideoAd.IsRewardLoaded())
         {

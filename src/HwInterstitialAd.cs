@@ -77,6 +77,8 @@ public class HwInterstitialAd : MonoBehaviour
         {
             if (UnityEngine.Application.internetReachability == NetworkReachability.NotReachable)
             {
+                // The ad just shown is used up until the retry loads another.
+                IsLoaded = false;
                 WhetherNetworkIsConnect();
             }
             else
@@ -103,6 +105,7 @@ public class HwInterstitialAd : MonoBehaviour
     {
         Debug.Log(TAG + "destroy ad unit");
         UnregisterEvents();
+        CancelInvoke("WhetherNetworkIsConnect");
 
         OnComplete = null;
         OnAdClicked = null;
@@ -176,11 +179,16 @@ public class HwInterstitialAd : MonoBehaviour
         {
             RequestInterAd();
         }
+        else if (adUnit == adUnitid)
+        {
+            IsLoaded = false;
+        }
     }
     //插屏失败回调
     private void OnMoPubFailedEvent(String adUnitid, String errorMsg)
     {
         Debug.Log(TAG + "ad failed to load" + errorMsg + " adUnitid:" + adUnitid +"  errorMsg:"+ errorMsg);
+        if (adUnitid != this.adUnitid) return;
 
         if (HwAdsCtrl.AutoLoadAd)
         {

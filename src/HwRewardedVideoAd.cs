@@ -81,6 +81,7 @@ public class HwRewardedVideoAd : MonoBehaviour
     {
         Debug.Log("destroy rewarded video for ad unit " + adUnitid);
         UnregisterEvents();
+        CancelInvoke("WhetherNetworkIsConnect");
 
         OnComplete = null;
         OnAdLoaded = null;
@@ -147,6 +148,7 @@ public class HwRewardedVideoAd : MonoBehaviour
     private void OnRewardedVideoFailedEvent(string adUnit, string errorMsg)
     {
         Debug.Log("rewarded video ad for ad unit " + adUnitid + " failed to load, errorMsg:" + errorMsg);
+        if (adUnit != adUnitid) return;
         if (HwAdsCtrl.AutoLoadAd)
         {
             if (Application.internetReachability == NetworkReachability.NotReachable)

@@ -260,10 +260,19 @@ namespace UnityEngine
                 if (c.owner == this && c.methodName == methodName) c.done = true;
         }
 
-        /// <summary>Calls the method by name after the given seconds of scaled time.</summary>
+        private readonly Dictionary<string, int> cancelled = new Dictionary<string, int>();
+
+        /// <summary>Calls the method by name after the given seconds of scaled time, unless cancelled first.</summary>
         public void Invoke(string methodName, float time)
         {
-            EngineLoop.invokes.Add(new KeyValuePair<float, Action>(Time.time + time, () => EngineLoop.Send(this, methodName)));
+            int cancels = cancelled.GetValueOrDefault(methodName);
+            EngineLoop.invokes.Add(new KeyValuePair<float, Action>(Time.time + time, () => { if (cancelled.GetValueOrDefault(methodName) == cancels) EngineLoop.Send(this, methodName); }));
+        }
+
+        /// <summary>Drops the pending Invoke calls of that method.</summary>
+        public void CancelInvoke(string methodName)
+        {
+            cancelled[methodName] = cancelled.GetValueOrDefault(methodName) + 1;
         }
     }
 

@@ -85,7 +85,8 @@ namespace Game.Tests
             AdMgr.Instance.ShowInterstitial(null, "two");
             Assert.True(AdsTests.Shown("two"));
 
-            Run("wait 0.2");
+            Run("net off", "wait 0.2");
+            Assert.False(AdMgr.Instance.isInterADLoaded);
             PlayerPrefs.SetInt("Hw_NoAds", 1);
             AdMgr.Instance.ShowInterstitial(() => closed++, "noads");
             AdMgr.Instance.ShowInterstitial(() => closed++, "noads");
