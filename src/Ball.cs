@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using UniRx;
+using System.Globalization;
 
 /// <summary>
 /// While enabled, each ball is registered in Balls and reads its physics tuning from configuration.
@@ -143,17 +144,17 @@ public class Ball : MonoBehaviour
         // On first activation OnEnable runs before Start, so the subscription picks this value up
         // when it is made.
         MyLayer.Value = LayerCtrl.Instance.ballLayer;
-        // float.Parse uses the current culture and throws on non-numeric configuration text.
-        wallForce = float.Parse(MyinfoData.getBallConfigure().wallForce);
-        blockForce = float.Parse(MyinfoData.getBallConfigure().blockForce);
-        velocityMax = float.Parse(MyinfoData.getBallConfigure().velocityMax);
-        beginVelocity = float.Parse(MyinfoData.getBallConfigure().beginVelocity);
-        velocityMin = float.Parse(MyinfoData.getBallConfigure().velocityMin);
-        deviationTurn = float.Parse(MyinfoData.getBallConfigure().deviationTurn);
-        deviationMin = float.Parse(MyinfoData.getBallConfigure().deviationMin);
-        deviationMax = float.Parse(MyinfoData.getBallConfigure().deviationMax);
-        recede = float.Parse(MyinfoData.getBallConfigure().recede);
-        forceMin = float.Parse(MyinfoData.getBallConfigure().forceMin);
+        // The configuration writes decimals with a dot in every locale; float.Parse throws on non-numeric text.
+        wallForce = float.Parse(MyinfoData.getBallConfigure().wallForce, CultureInfo.InvariantCulture);
+        blockForce = float.Parse(MyinfoData.getBallConfigure().blockForce, CultureInfo.InvariantCulture);
+        velocityMax = float.Parse(MyinfoData.getBallConfigure().velocityMax, CultureInfo.InvariantCulture);
+        beginVelocity = float.Parse(MyinfoData.getBallConfigure().beginVelocity, CultureInfo.InvariantCulture);
+        velocityMin = float.Parse(MyinfoData.getBallConfigure().velocityMin, CultureInfo.InvariantCulture);
+        deviationTurn = float.Parse(MyinfoData.getBallConfigure().deviationTurn, CultureInfo.InvariantCulture);
+        deviationMin = float.Parse(MyinfoData.getBallConfigure().deviationMin, CultureInfo.InvariantCulture);
+        deviationMax = float.Parse(MyinfoData.getBallConfigure().deviationMax, CultureInfo.InvariantCulture);
+        recede = float.Parse(MyinfoData.getBallConfigure().recede, CultureInfo.InvariantCulture);
+        forceMin = float.Parse(MyinfoData.getBallConfigure().forceMin, CultureInfo.InvariantCulture);
         // Wall-clock seconds, 0 to 59, so balls can share a number.
         ballNum = DateTime.Now.Second;
         SR.sprite = PlayerData.Instance.ballSkinList[PlayerData.GetCurBallSkin()];
@@ -196,9 +197,9 @@ public class Ball : MonoBehaviour
             //速度接近0时，重新给一个随机方向的速度
             else if (rigid.velocity.magnitude < 0.03f)
             {
-                // Random.Range with ints excludes the maximum, so this is -1 or 0: straight up or
-                // up-left at 45 degrees.
-                Vector2 indir = new Vector2(Vector2.up.x, Vector2.up.y) + new Vector2(Vector2.right.x, Vector2.right.y) * UnityEngine.Random.Range(-1, 1);
+                // Random.Range with ints excludes the maximum, so this is -1, 0 or 1: up-left at 45
+                // degrees, straight up or up-right.
+                Vector2 indir = new Vector2(Vector2.up.x, Vector2.up.y) + new Vector2(Vector2.right.x, Vector2.right.y) * UnityEngine.Random.Range(-1, 2);
                 rigid.velocity = indir.normalized * velocityMax * gravityScale;
             }
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// The projector at the top. A turn: setShooting sets every waiting ball to ballFireLayer, Ball hides
@@ -155,7 +156,7 @@ public class BallProjector : MonoBehaviour
 		ball.rigid.simulated = true;
 		ball.rigid.gravityScale = 0;
 		ball.setMyLayer(LayerCtrl.Instance.ballLayer);
-		ball.rigid.velocity = Vector2.down * float.Parse(MyinfoData.getBallConfigure().beginVelocity) * Ball.gravityScale;
+		ball.rigid.velocity = Vector2.down * float.Parse(MyinfoData.getBallConfigure().beginVelocity, CultureInfo.InvariantCulture) * Ball.gravityScale;
 	}
 
 	void takeIn(Ball ball)

@@ -26,15 +26,15 @@ public class DestoryAuto : MonoBehaviour
         ps = transform.GetComponentsInChildren<ParticleSystem>();
         foreach (ParticleSystem item in ps)
         {
-            // born is set after the first particle system and never cleared, so only that one
-            // lifetime is scaled, and only once per object.
+            // born is set after every particle system's lifetime is scaled and never cleared, so
+            // each is scaled only once per object.
             if (speedConst && !born)
             {
                 item.startLifetime *= Time.timeScale;
-                born = true;
             }
             item.Play();
         }
+        born = true;
         StartCoroutine(waitDestory());
     }
 

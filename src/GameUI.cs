@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using UniRx; 
 using System.Collections.Concurrent; 
 using UnityEngine.Events; 
+using System.Globalization; 
 
 /// <summary>
 /// Score bar for a run: score, milestone and new-record banners, reload ring, speed-up and
@@ -318,7 +319,7 @@ public class GameUI : MonoBehaviour
 		yield return waitForSeconds;
 		isSpeedUp = true;
 		// The scale comes from config text, and float.Parse throws on a value it cannot read.
-		Time.timeScale = float.Parse(MyinfoData.getSpeedUpConfigure().scale);
+		Time.timeScale = float.Parse(MyinfoData.getSpeedUpConfigure().scale, CultureInfo.InvariantCulture);
 		speedImg.GetComponent<CanvasGroup>().alpha = 1;
 		S_tweener = speedImg.GetComponent<CanvasGroup>().DOFade(0, 0.5f).SetLoops(-1, LoopType.Yoyo);
 	}
@@ -398,7 +399,7 @@ public class GameUI : MonoBehaviour
 
 			if (isSpeedUp)
 			{
-				Time.timeScale = float.Parse(MyinfoData.getSpeedUpConfigure().scale);
+				Time.timeScale = float.Parse(MyinfoData.getSpeedUpConfigure().scale, CultureInfo.InvariantCulture);
 			}
 			else
 			{

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
+using System.Globalization;
 
 public class GenerateBall : MonoBehaviour
 {
@@ -164,8 +165,8 @@ public class GenerateBall : MonoBehaviour
         type_length = 6;
         turnCount = 1;
 
-        curPropOdds_1 = float.Parse(MyinfoData.getCreatConfigure("1").propBeginOdds);
-        curPropOdds_2 = float.Parse(MyinfoData.getCreatConfigure("2").propBeginOdds);
+        curPropOdds_1 = float.Parse(MyinfoData.getCreatConfigure("1").propBeginOdds, CultureInfo.InvariantCulture);
+        curPropOdds_2 = float.Parse(MyinfoData.getCreatConfigure("2").propBeginOdds, CultureInfo.InvariantCulture);
 
         Transform ball_0 = PoolManager.Pools["p"].Spawn(BallPerfab, new Vector2(0, 6.5f), Quaternion.identity);
         ball_0.GetComponent<Ball>().rigid.velocity = Vector2.down * 5 * Ball.gravityScale;
@@ -354,19 +355,19 @@ public class GenerateBall : MonoBehaviour
 
         if (turnCount % int.Parse(MyinfoData.getCreatConfigure("1").propRecedeTurn) == 0)
         {
-            curPropOdds_1 -= float.Parse(MyinfoData.getCreatConfigure("1").propRecedeNum);
+            curPropOdds_1 -= float.Parse(MyinfoData.getCreatConfigure("1").propRecedeNum, CultureInfo.InvariantCulture);
         }
-        if (curPropOdds_1 <= float.Parse(MyinfoData.getCreatConfigure("1").propMinOdds))
+        if (curPropOdds_1 <= float.Parse(MyinfoData.getCreatConfigure("1").propMinOdds, CultureInfo.InvariantCulture))
         {
-            curPropOdds_1 = float.Parse(MyinfoData.getCreatConfigure("1").propMinOdds);
+            curPropOdds_1 = float.Parse(MyinfoData.getCreatConfigure("1").propMinOdds, CultureInfo.InvariantCulture);
         }
         if (turnCount % int.Parse(MyinfoData.getCreatConfigure("2").propRecedeTurn) == 0)
         {
-            curPropOdds_2 -= float.Parse(MyinfoData.getCreatConfigure("2").propRecedeNum);
+            curPropOdds_2 -= float.Parse(MyinfoData.getCreatConfigure("2").propRecedeNum, CultureInfo.InvariantCulture);
         }
-        if (curPropOdds_2 <= float.Parse(MyinfoData.getCreatConfigure("2").propMinOdds))
+        if (curPropOdds_2 <= float.Parse(MyinfoData.getCreatConfigure("2").propMinOdds, CultureInfo.InvariantCulture))
         {
-            curPropOdds_2 = float.Parse(MyinfoData.getCreatConfigure("2").propMinOdds);
+            curPropOdds_2 = float.Parse(MyinfoData.getCreatConfigure("2").propMinOdds, CultureInfo.InvariantCulture);
         }
 
         // 道具
@@ -978,7 +979,7 @@ public class GenerateBall : MonoBehaviour
     public GameObject clearTopBlue,clearTopRed;
     public static bool inBoxAnimation = false;
 
-    float ballChance;
+    float ballChance = GetBlockPosition.smallBoxBallChance;
     public Transform boxTargetTrans;
     public GameObject boxAnima;
     public GameObject reduceScoreBlueGO;

@@ -326,6 +326,7 @@ namespace Game.Tests
         [Fact]
         public void BallsCountHandledContactsAndBounceOffBlocks()
         {
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
             Run("wait 5", "click BeginUI.ballBtn", "wait 0.02");
             Ball dropped = Ball.Balls.First(b => b.getMyLayer() == LayerCtrl.Instance.selectedProjectBallLayer);
             EngineLoop.Contact(dropped.gameObject, Blocks()[0].gameObject, Vector2.up);
@@ -338,6 +339,7 @@ namespace Game.Tests
             Assert.Equal(1, ball.count);
             Assert.Equal(Ball.gravityScale, ball.rigid.gravityScale);
             Assert.True(ball.rigid.velocity.y > 0);
+            Assert.All(Ball.Balls.Where(b => b.count == 1), b => Assert.Equal(8 * Ball.gravityScale, b.rigid.velocity.magnitude, 3));
         }
     }
 }
