@@ -21,8 +21,8 @@ public class GetSkinUI : MonoBehaviour
 	{
 		price = int.Parse(MyinfoData.getPriceConfigure().price);
 		buyBtn.onClick.AddListener(() => { VibratorCtrl.instance.playSound("点击");
-			// Too few diamonds: the click only plays the sound.
-			if (PlayerData.Instance.diamond.Value >= price)
+			// Too few diamonds, or every skin already owned: the click only plays the sound.
+			if (PlayerData.Instance.diamond.Value >= price && PlayerData.getNotHasBallSkin().Count > 0)
 			{
 				PlayerData.addDiamond(-price);
 				// Both buttons hide during the animation so no second buy or early exit can
@@ -59,7 +59,8 @@ public class GetSkinUI : MonoBehaviour
 			canvasGroup.DOFade(1, 0.5f);
 			canvasGroup.blocksRaycasts = true;
 			canvasGroup.interactable = true;
-			// A new looping tween is made on every opening; aniGift holds only the latest one.
+			// The last opening's loop is killed before a new one is made, so only one turns the gift.
+			aniGift.Kill();
 			aniGift = gift.rectTransform.DOPunchRotation(Vector3.one * 8, 2, 10, 1f).SetLoops(-1, LoopType.Restart);
 			aniGift.Play();
             ZALNERIO.GA_Ctrl.GA_EVENT("SettlementScreen", "GiftWatchVideo", GameUI.Instance.score.Value);

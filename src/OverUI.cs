@@ -170,6 +170,8 @@ public class OverUI : MonoBehaviour {
 		}
 
 		//显示动画
+		// The wait for a video decides the revive, so the countdown stops here.
+		StopCoroutine("waitStop");
 		NetWorkOnUICtrl.instance.Show(netWorkCallBack);
 	}
 

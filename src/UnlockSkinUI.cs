@@ -80,8 +80,8 @@ public class UnlockSkinUI : MonoBehaviour
 			returnBtn.gameObject.SetActive(true);
 			chooseBtn.gameObject.SetActive(true);
 			list = PlayerData.getNotHasBallSkin();
-			// Throws when list is empty, because Count is then 0. Values 0..999 modulo Count give
-			// a small bias when 1000 is not a multiple of Count.
+			// The gift panel sells only while a skin is left, so the list is not empty. Values
+			// 0..999 modulo Count give a small bias when 1000 is not a multiple of Count.
 			r = list[Random.Range(0, 1000) % list.Count];
 			skinGift.sprite = PlayerData.Instance.ballSkinList[r];
 			// The skin is granted as soon as it is shown, even if neither button is pressed.

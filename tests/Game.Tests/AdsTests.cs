@@ -133,6 +133,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AReviveWaitingForAVideoOutlastsTheCountdownAndGoesToResultsOnce()
+        {
+            UnityEngine.Events.UnityAction<GameProcess> back = t => { if (t == GameProcess.over) Run("net on"); };
+            UnityEngine.Events.UnityAction<UIProcess> gone = t => { if (t == UIProcess.over) Run("net off"); };
+            Run("net off", "wait 1");
+            GameEvent.evtGameCtrl.AddListener(back);
+            UIEvent.evtUICtrl.AddListener(gone);
+            Assert.Contains("OverUI:", AdsTests.PlayToGameOver());
+            GameEvent.evtGameCtrl.RemoveListener(back);
+            UIEvent.evtUICtrl.RemoveListener(gone);
+            Run("wait 7", "click OverUI.reviveBtn1", "wait 8");
+            Assert.Single(GA_Wrapper.events, e => e.StartsWith("design SettlementScreen:Show:"));
+            Assert.False(PauseUI.invideo);
+        }
+
+        [Fact]
         public void WithTheNetworkOffNoVideoLoadsAndNoRevivalIsOffered()
         {
             Run("net off");

@@ -180,13 +180,24 @@ namespace Game.Tests
             Assert.InRange(PlayerData.Instance.diamond.Value, 160, 180);
             int diamonds = PlayerData.Instance.diamond.Value;
 
-            Run("click GetAwardUI.returnBtn", "wait 1", "click AwardUI.getBallBtn", "wait 1", "click GetSkinUI.buyBtn", "wait 3");
+            Run("click GetAwardUI.returnBtn", "wait 1", "click AwardUI.getBallBtn", "wait 1.3", "click GetSkinUI.returnBtn", "wait 1");
+            Run("click AwardUI.getBallBtn", "wait 1", "click GetSkinUI.buyBtn", "wait 3");
             Assert.True(Shown<UnlockSkinUI>());
+            Quaternion turned = Get<GetSkinUI>().gift.rectTransform.rotation;
+            Run("wait 0.1");
+            Assert.Equal(turned, Get<GetSkinUI>().gift.rectTransform.rotation);
             Assert.Equal(diamonds - 100, PlayerPrefs.GetInt("Diamond"));
+            PlayerData.addDiamond(100);
             Run("click UnlockSkinUI.chooseBtn", "wait 1");
             int skin = PlayerData.GetCurBallSkin();
             Assert.NotEqual(0, skin);
             Assert.Contains(skin, PlayerData.GetHasBallSkin());
+
+            for (int i = 0; i < 21; i++) PlayerData.SetHasBallSkin(i);
+            Run("click AwardUI.getBallBtn", "wait 1", "click GetSkinUI.buyBtn", "wait 3");
+            Assert.True(Shown<GetSkinUI>());
+            Assert.Equal(diamonds, PlayerPrefs.GetInt("Diamond"));
+            Run("click GetSkinUI.returnBtn", "wait 1");
 
             Block pending = PlaceBox(3, 5, 10);
             Block.dieBoxList.Add(pending);
