@@ -166,8 +166,8 @@ public class AwardUI : MonoBehaviour
             TimeSpan tt = new TimeSpan(0, 0, needTime - (int)intervalTime);
             time.text = string.Format("{0:D2}:{1:D2}:{2:D2}", tt.Hours, tt.Minutes, tt.Seconds);
 
-            // aniAwardFrame is only created when the reward was available at Start, so this branch
-            // relies on that tween existing.
+            // aniAwardFrame is only created at Start when the reward was available then, so it is
+            // made here otherwise.
             if ((int)intervalTime >= needTime)
             {
                 time.text = "FREE REWARDS";
@@ -175,6 +175,7 @@ public class AwardUI : MonoBehaviour
                 awardFrame.gameObject.SetActive(true);
                 getBallFrame.gameObject.SetActive(false);
 
+                if (aniAwardFrame == null) aniAwardFrame = awardFrame.transform.DOScale(1.4f, 0.5f).SetLoops(-1, LoopType.Yoyo);
                 aniAwardFrame.Play();
                 aniGetBallFrame.Pause();
             }

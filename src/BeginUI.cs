@@ -56,7 +56,7 @@ public class BeginUI : MonoBehaviour
         PlayerData.Instance.CurrentLanguage.Subscribe(language =>
         {
             addBall.GetComponent<TextCtrl>().setText(3, str);
-        });
+        }).AddTo(this);
 
         ballBtn.gameObject.SetActive(true);
         GameEvent.evtGameCtrl.AddListener(GameType);
@@ -162,7 +162,7 @@ public class BeginUI : MonoBehaviour
 
                 // Old tweens on the frame are killed before restarting, otherwise scale loops
                 // would stack.
-                aniFrame.DOKill();
+                aniFrame.transform.DOKill();
                 aniFrame.transform.localScale = Vector3.one * 0.78f;
                 aniFrame_t = aniFrame.transform.DOScale(1.4f, 0.5f).SetLoops(-1, LoopType.Yoyo);
                 canvasGroup.DOFade(1, 0.5f);
@@ -195,7 +195,7 @@ public class BeginUI : MonoBehaviour
             case UIProcess.begin:
                 ballBtn.gameObject.SetActive(true);
 
-                aniFrame.DOKill();
+                aniFrame.transform.DOKill();
                 aniFrame.transform.localScale = Vector3.one * 0.78f;
                 aniFrame_t = aniFrame.transform.DOScale(1.4f, 0.5f).SetLoops(-1, LoopType.Yoyo);
                 canvasGroup.DOFade(1, 0.5f);
@@ -228,7 +228,7 @@ public class BeginUI : MonoBehaviour
                    adsBtn.gameObject.SetActive(!x);
                    adsMark.enabled = PlayerData.Instance.noAds.Value ? false : true;
                }
-       );
+       ).AddTo(this);
 
         PlayerData.Instance.gameSkin.Subscribe(x =>
                 {
@@ -236,13 +236,13 @@ public class BeginUI : MonoBehaviour
                     initImage(x);
 
                 }
-       );
+       ).AddTo(this);
         PlayerData.Instance.hasVip.Subscribe(x =>
                 {
                     mark.enabled = x ? false : true;
 
                 }
-       );
+       ).AddTo(this);
 
 
 

@@ -152,7 +152,7 @@ public class GameUI : MonoBehaviour
         settingBtn.onClick.AddListener(() => { VibratorCtrl.instance.playSound("点击");PlayerData.SetPauseTime(DateTime.Now.Ticks); UIEvent.evtUICtrl.Invoke(UIProcess.pause); });
         init(PlayerData.Instance.gameSkin.Value);
 
-        PlayerData.Instance.gameSkin.Subscribe(x => { init(x); });
+        PlayerData.Instance.gameSkin.Subscribe(x => { init(x); }).AddTo(this);
 		score.Subscribe(x =>
 		{
 			// A score of zero restarts the milestone table from its first entry.
@@ -210,7 +210,7 @@ public class GameUI : MonoBehaviour
 			}
 			scoreText.text = x.ToString();
 		});
-		PlayerData.Instance.diamond.Subscribe(x => { diamondCount.text = x.ToString(); });
+		PlayerData.Instance.diamond.Subscribe(x => { diamondCount.text = x.ToString(); }).AddTo(this);
 		PlayerData.Instance.balls.Subscribe(x =>
 		{
 			if (ballText != null)
@@ -218,7 +218,7 @@ public class GameUI : MonoBehaviour
 				ballText.text = x.ToString();
 
 			}
-		});
+		}).AddTo(this);
     }
 
     void OnDestroy()
@@ -321,6 +321,7 @@ public class GameUI : MonoBehaviour
 		// The scale comes from config text, and float.Parse throws on a value it cannot read.
 		Time.timeScale = float.Parse(MyinfoData.getSpeedUpConfigure().scale, CultureInfo.InvariantCulture);
 		speedImg.GetComponent<CanvasGroup>().alpha = 1;
+		S_tweener.Kill();
 		S_tweener = speedImg.GetComponent<CanvasGroup>().DOFade(0, 0.5f).SetLoops(-1, LoopType.Yoyo);
 	}
 	private void DeadAniAction(bool _bool, Vector3 position)

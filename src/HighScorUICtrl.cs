@@ -25,8 +25,8 @@ public class HighScorUICtrl : MonoBehaviour
 		init(PlayerData.Instance.gameSkin.Value);
 		setHighText(PlayerData.Instance.turboHighScore.Value);
 
-		PlayerData.Instance.gameSkin.Subscribe(x => { init(x); });
-		PlayerData.Instance.turboHighScore.Subscribe(x => { setHighText(x); });
+		PlayerData.Instance.gameSkin.Subscribe(x => { init(x); }).AddTo(this);
+		PlayerData.Instance.turboHighScore.Subscribe(x => { setHighText(x); }).AddTo(this);
 
 	}
 

@@ -34,7 +34,7 @@ public class LanguageCtrl : MonoBehaviour
         PlayerData.Instance.gameSkin.Subscribe((x) =>
         {
             setMode(x);
-        });
+        }).AddTo(this);
 
 
         openBtn.onClick.AddListener(() =>

@@ -23,7 +23,7 @@ public class LanguageItemCtrl : MonoBehaviour
         PlayerData.Instance.gameSkin.Subscribe((x) =>
         {
             setMode(x);
-        });
+        }).AddTo(this);
 
 
         toggle.onValueChanged.AddListener((x) =>

@@ -2,6 +2,7 @@ using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
 using ZALNERIO;
+using UniRx;
 
 public class NetWorkOffUICtrl : MonoBehaviour {
     public CanvasGroup cg;
@@ -40,7 +41,7 @@ public class NetWorkOffUICtrl : MonoBehaviour {
         PlayerData.Instance.gameSkin.Subscribe((x) =>
         {
             init(x);
-        });
+        }).AddTo(this);
 
         
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
 using System.Collections;
+using UniRx;
 
 public class NetWorkOnUICtrl : MonoBehaviour {
     public static NetWorkOnUICtrl instance;
@@ -32,7 +33,7 @@ public class NetWorkOnUICtrl : MonoBehaviour {
         PlayerData.Instance.gameSkin.Subscribe((x) =>
         {
             init(x);
-        });
+        }).AddTo(this);
     }
 
     void Update()

@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using UniRx;
 
 public class OverUI : MonoBehaviour {
 	/// <summary>
@@ -56,7 +57,7 @@ public class OverUI : MonoBehaviour {
         PlayerData.Instance.gameSkin.Subscribe((x) =>
         {
             initImage(x);
-        });
+        }).AddTo(this);
 	}
 	 
 	void initImage(int x){

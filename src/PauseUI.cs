@@ -107,18 +107,18 @@ public class PauseUI : MonoBehaviour
 		PlayerData.Instance.gameSkin.Subscribe(delegate(int x)
 		{
 			initImage(x);
-		});
+		}).AddTo(this);
 		noADsBtn.gameObject.SetActive(!PlayerData.Instance.noAds.Value);
 		adsMark.enabled = !PlayerData.Instance.noAds.Value;
 		PlayerData.Instance.noAds.Subscribe(delegate(bool x)
 		{
 			noADsBtn.gameObject.SetActive(!x);
 			adsMark.enabled = !PlayerData.Instance.noAds.Value;
-		});
+		}).AddTo(this);
 		PlayerData.Instance.hasVip.Subscribe(delegate(bool x)
 		{
 			mark.enabled = !x;
-		});
+		}).AddTo(this);
 		rankBtn.onClick.AddListener(delegate
 		{
 			VibratorCtrl.instance.playSound("点击");

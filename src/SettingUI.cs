@@ -203,7 +203,7 @@ public class SettingUI : MonoBehaviour
 		PlayerData.Instance.gameSkin.Subscribe(delegate(int x)
 		{
 			init(x);
-		});
+		}).AddTo(this);
 	}
 
 	private void init(int x)

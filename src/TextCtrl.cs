@@ -38,13 +38,13 @@ public class TextCtrl : MonoBehaviour
 			PlayerData.Instance.CurrentLanguage.Subscribe(delegate(Language language)
 			{
 				setText(id);
-			});
+			}).AddTo(this);
 		}
 		setTextColor(PlayerData.Instance.gameSkin.Value);
 		PlayerData.Instance.gameSkin.Subscribe(delegate(int x)
 		{
 			setTextColor(x);
-		});
+		}).AddTo(this);
 	}
 
 	private void setTextColor(int x)

@@ -74,7 +74,7 @@ public class VipUICtrl : MonoBehaviour {
 	void Start () {
 		// Applies the current theme now, then again whenever gameSkin changes.
 		init (PlayerData.Instance.gameSkin.Value);
-		PlayerData.Instance.gameSkin.Subscribe (x => init (x));
+		PlayerData.Instance.gameSkin.Subscribe (x => init (x)).AddTo(this);
 		closeBtn.onClick.AddListener (() => {
 			hide ();
 			VibratorCtrl.instance.playSound ("点击");
@@ -120,7 +120,7 @@ public class VipUICtrl : MonoBehaviour {
 		PlayerData.Instance.hasVip.Subscribe (x => {			
 			buyBtn.gameObject.SetActive (!x);
 			buyText.gameObject.SetActive (!x);
-		});
+		}).AddTo(this);
 		Show ();
 	}
 	/// <summary>

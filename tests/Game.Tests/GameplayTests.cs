@@ -218,8 +218,13 @@ namespace Game.Tests
             Run("click AwardUI.awardBtn", "wait 1", "click GetAwardUI.getAnotherBtn", "wait 1");
             Assert.Equal(DateTime.Now.Day, PlayerData.GetDayExtraAward());
             Run("click GetAwardUI.returnBtn");
+            ScreenTests.Restart();
+            Run("wait 5", "tap");
+            WaitFor(Shown<AwardUI>);
             PlayerData.SetLastTime(DateTime.Now.AddHours(-13).Ticks);
-            Run("wait 1", "click AwardUI.awardBtn", "wait 1");
+            Run("wait 1.25");
+            Assert.NotEqual(Vector3.one, Get<AwardUI>().awardFrame.transform.localScale);
+            Run("click AwardUI.awardBtn", "wait 1");
             Assert.True(Shown<GetAwardUI>());
             Assert.False(Get<GetAwardUI>().getAnotherBtn.gameObject.activeSelf);
         }

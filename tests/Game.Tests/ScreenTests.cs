@@ -155,9 +155,15 @@ namespace Game.Tests
         [Fact]
         public void AChosenLanguageReRendersTheLabelsAndIsKeptAcrossAStart()
         {
-            Run("wait 5", "click BeginUI.settingBtn", "wait 1", "click LanguageCtrl.openBtn", "wait 1", "toggle CNSimple");
+            TextCtrl gone = Get<BeginUI>().textctrl;
+            gone.id = 29;
+            Run("wait 5");
+            string left = gone.text.text;
+            UnityEngine.Object.Destroy(gone.gameObject);
+            Run("click BeginUI.settingBtn", "wait 1", "click LanguageCtrl.openBtn", "wait 1", "toggle CNSimple");
             Assert.Equal(Language.CNSimple, PlayerData.Instance.CurrentLanguage.Value);
             Assert.Equal("+5 个球", Get<BeginUI>().addBall.text);
+            Assert.Equal(left, gone.text.text);
 
             Restart();
             Run("wait 1");
