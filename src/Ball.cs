@@ -144,7 +144,8 @@ public class Ball : MonoBehaviour
         // On first activation OnEnable runs before Start, so the subscription picks this value up
         // when it is made.
         MyLayer.Value = LayerCtrl.Instance.ballLayer;
-        // The configuration writes decimals with a dot in every locale; float.Parse throws on non-numeric text.
+        // The configuration writes decimals with a dot whatever the locale; float.Parse throws on
+        // non-numeric text.
         wallForce = float.Parse(MyinfoData.getBallConfigure().wallForce, CultureInfo.InvariantCulture);
         blockForce = float.Parse(MyinfoData.getBallConfigure().blockForce, CultureInfo.InvariantCulture);
         velocityMax = float.Parse(MyinfoData.getBallConfigure().velocityMax, CultureInfo.InvariantCulture);
