@@ -5,7 +5,7 @@ using ZALNERIO;
 /// </summary>
 public class GA
 {
-	public static void interAD(string cotent, string adType)
+	public static void interAD(string content, string adType)
 	{
 		if (!PlayerData.Instance.hasVip.Value)
 		{
@@ -14,12 +14,12 @@ public class GA
 			AdMgr.Instance.ShowInterAd(adType);
 			if (AdMgr.Instance.isInterADLoaded)
 			{
-				GA_Ctrl.GA_EVENT(cotent, "InterLoaded", "success");
-				GA_Ctrl.GA_EVENT(cotent, "InterShow", GameUI.Instance.score.Value);
+				GA_Ctrl.GA_EVENT(content, "InterLoaded", "success");
+				GA_Ctrl.GA_EVENT(content, "InterShow", GameUI.Instance.score.Value);
 			}
 			else
 			{
-				GA_Ctrl.GA_EVENT(cotent, "InterLoaded", "false");
+				GA_Ctrl.GA_EVENT(content, "InterLoaded", "false");
 			}
 		}
 	}

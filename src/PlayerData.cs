@@ -52,30 +52,30 @@ public class PlayerData : MonoBehaviour
     /// </summary>
     public static List<int> GetHasBallSkin()
     {
-        List<int> temps = new List<int>();
+        List<int> hasBallSkins = new List<int>();
         for (int i = 0; i < 21; i++)
         {
             if (PlayerPrefs.GetInt("ball_" + i.ToString()) == 1)
             {
-                temps.Add(i);
+                hasBallSkins.Add(i);
             }
         }
-        return temps;
+        return hasBallSkins;
     }
 
     public static List<int> getNotHasBallSkin()
     {
-        List<int> temps = new List<int>();
+        List<int> notHasBallSkins = new List<int>();
         for (int i = 0; i < 21; i++)
         {
             // A missing key counts as not owned, the same as any value other than 1.
             if (!PlayerPrefs.HasKey("ball_" + i.ToString())
                 || (PlayerPrefs.HasKey("ball_" + i.ToString()) && PlayerPrefs.GetInt("ball_" + i.ToString()) != 1))
             {
-                temps.Add(i);
+                notHasBallSkins.Add(i);
             }
         }
-        return temps;
+        return notHasBallSkins;
     }
 
     public static void SetDiamond(int _int) { PlayerPrefs.SetInt("Diamond", _int); }
@@ -112,16 +112,14 @@ public class PlayerData : MonoBehaviour
     public static void setMusicTrigger(bool istrue)
     {
         Instance.musicTrigger.Value = istrue;
-        int count = istrue ? 1 : 0;
-        PlayerPrefs.SetInt("musicTrigger", count);
+        PlayerPrefs.SetInt("musicTrigger", istrue ? 1 : 0);
     }
 
     public ReactiveProperty<bool> vibratorTrigger { get; private set; }
     public static void setVibratorTrigger(bool istrue)
     {
         Instance.vibratorTrigger.Value = istrue;
-        int count = istrue ? 1 : 0;
-        PlayerPrefs.SetInt("vibratorTrigger", count);
+        PlayerPrefs.SetInt("vibratorTrigger", istrue ? 1 : 0);
     }
 
     public static void SetDayBall(int _int) { PlayerPrefs.SetInt("Day_ball", _int); }
@@ -325,15 +323,14 @@ public class PlayerData : MonoBehaviour
         }
         diamond = new ReactiveProperty<int>(diamond_Int);
 
-        int balls_Int = 0;
-        balls = new ReactiveProperty<int>(balls_Int);
+        balls = new ReactiveProperty<int>(0);
 
-        bool musicReactiveProperty = true;
+        bool musicBool = true;
         int musicInt = 1;
         if (!PlayerPrefs.HasKey("musicTrigger"))
         {
             PlayerPrefs.SetInt("musicTrigger", 1);
-            musicReactiveProperty = true;
+            musicBool = true;
             musicInt = 1;
         }
         else
@@ -341,22 +338,22 @@ public class PlayerData : MonoBehaviour
             musicInt = PlayerPrefs.GetInt("musicTrigger");
         }
 
-        musicReactiveProperty = (musicInt == 1) ? true : false;
-        musicTrigger = new ReactiveProperty<bool>(musicReactiveProperty);
+        musicBool = (musicInt == 1) ? true : false;
+        musicTrigger = new ReactiveProperty<bool>(musicBool);
 
         bool vibratorBool = true;
-        musicInt = 1;
+        int vibratorInt = 1;
         if (!PlayerPrefs.HasKey("vibratorTrigger"))
         {
             PlayerPrefs.SetInt("vibratorTrigger", 1);
             vibratorBool = true;
-            musicInt = 1;
+            vibratorInt = 1;
         }
         else
         {
-            musicInt = PlayerPrefs.GetInt("vibratorTrigger");
+            vibratorInt = PlayerPrefs.GetInt("vibratorTrigger");
         }
-        vibratorBool = (musicInt == 1) ? true : false;
+        vibratorBool = (vibratorInt == 1) ? true : false;
         vibratorTrigger = new ReactiveProperty<bool>(vibratorBool);
 
         int gameSkinInt = 1;
@@ -945,10 +942,10 @@ public class PlayerData : MonoBehaviour
     public static void setOneDayAleadyShow(bool istrue)
     {
         Instance.oneDayAleadyShow.Value = istrue;
-        PlayerPrefs.SetInt(Instance.onDayAleadyShowStr, istrue ? 1 : 0);
+        PlayerPrefs.SetInt(Instance.oneDayAleadyShowStr, istrue ? 1 : 0);
     }
     string aleadyScoreStr = "aleadyScore";
-    string onDayAleadyShowStr = "oneDayAleadyShow";
+    string oneDayAleadyShowStr = "oneDayAleadyShow";
 
     string year = "oneYear";
     string month = "oneMonth";
@@ -964,9 +961,9 @@ public class PlayerData : MonoBehaviour
         bool aleadyScoreBool = aleadyScoreInt == 1 ? true : false;
         aleadyScore = new ReactiveProperty<bool>(aleadyScoreBool);
 
-        int oneDayAleadyScoreInt = PlayerPrefs.GetInt(onDayAleadyShowStr, 0);
-        bool oneDayAleadyScoreBool = oneDayAleadyScoreInt == 1 ? true : false;
-        oneDayAleadyShow = new ReactiveProperty<bool>(oneDayAleadyScoreBool);
+        int oneDayAleadyShowInt = PlayerPrefs.GetInt(oneDayAleadyShowStr, 0);
+        bool oneDayAleadyShowBool = oneDayAleadyShowInt == 1 ? true : false;
+        oneDayAleadyShow = new ReactiveProperty<bool>(oneDayAleadyShowBool);
 
         System.DateTime now = System.DateTime.Now;
         // On the very first launch the daily high-score prompt is marked as already shown, so it

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Job 16 with the example config the host serves; the ad rules with configs of their own.</summary>
+    /// <summary>The ads with the example config the host serves; the ad rules with configs of their own.</summary>
     public class AdsTests : SceneTest
     {
         public AdsTests() : base("file://" + Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../host/adconfig.json")) + "?appid=90")
