@@ -163,8 +163,8 @@ public class AwardUI : MonoBehaviour
             // 00:03:20.
             TimeSpan deltaTime = new TimeSpan(DateTime.Now.Ticks - PlayerData.GetLastTime());
             intervalTime = (ulong)deltaTime.TotalSeconds;
-            TimeSpan tt = new TimeSpan(0, 0, needTime - (int)intervalTime);
-            time.text = string.Format("{0:D2}:{1:D2}:{2:D2}", tt.Hours, tt.Minutes, tt.Seconds);
+            TimeSpan remaining = new TimeSpan(0, 0, needTime - (int)intervalTime);
+            time.text = string.Format("{0:D2}:{1:D2}:{2:D2}", remaining.Hours, remaining.Minutes, remaining.Seconds);
 
             // aniAwardFrame is only created at Start when the reward was available then, so it is
             // made here otherwise.
@@ -283,23 +283,23 @@ public class AwardUI : MonoBehaviour
 
                     PlayerData.Instance.setAllTimeDay((int)allTime);
                     PlayerData.Instance.setAllGameCountDat(1);
-                    int t = PlayerData.Instance.getAllTimeDay();
-                    string tt = string.Empty;
+                    int dayTime = PlayerData.Instance.getAllTimeDay();
+                    string timeLabel = string.Empty;
                     // Daily total is bucketed for analytics: under 15 s sends an empty label, e.g.
                     // 90 s falls in "60s".
-                    if (t >= 15 && t < 60)
+                    if (dayTime >= 15 && dayTime < 60)
                     {
-                        tt = "15s";
+                        timeLabel = "15s";
                     }
-                    else if (t >= 60 && t < 300)
+                    else if (dayTime >= 60 && dayTime < 300)
                     {
-                        tt = "60s";
+                        timeLabel = "60s";
                     }
-                    else if (t >= 300)
+                    else if (dayTime >= 300)
                     {
-                        tt = "300s";
+                        timeLabel = "300s";
                     }
-                    ZALNERIO.GA_Ctrl.GA_EVENT("GameTime", tt, PlayerData.Instance.getAllGameCountDay());
+                    ZALNERIO.GA_Ctrl.GA_EVENT("GameTime", timeLabel, PlayerData.Instance.getAllGameCountDay());
 
 
                     break;

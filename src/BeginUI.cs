@@ -49,13 +49,13 @@ public class BeginUI : MonoBehaviour
     }
     void Start()
     {
-        string str = "+" + MyinfoData.getBallNumConfigure().ballNum;
-        addBall.GetComponent<TextCtrl>().setText(3, str);
+        string addBallText = "+" + MyinfoData.getBallNumConfigure().ballNum;
+        addBall.GetComponent<TextCtrl>().setText(3, addBallText);
         // The label is set again whenever the language changes, since TextCtrl rewrites it per
         // language.
         PlayerData.Instance.CurrentLanguage.Subscribe(language =>
         {
-            addBall.GetComponent<TextCtrl>().setText(3, str);
+            addBall.GetComponent<TextCtrl>().setText(3, addBallText);
         }).AddTo(this);
 
         ballBtn.gameObject.SetActive(true);
@@ -115,7 +115,7 @@ public class BeginUI : MonoBehaviour
         {
             // Balls spawn in a row 0.1 apart from x = -1; e.g. 5 balls go from -1.0 to -0.6 at
             // height 5.
-            Transform ball = PoolManager.Pools["p"].Spawn(BallPerfab, new Vector3((float)-1 + i * 0.1f, 5), Quaternion.identity);
+            Transform ball = PoolManager.Pools["p"].Spawn(BallPerfab, new Vector3(-1f + i * 0.1f, 5), Quaternion.identity);
             Ball b = ball.gameObject.GetComponent<Ball>();
             b.setMyLayer(LayerCtrl.Instance.selectedProjectBallLayer);
             b.rigid.gravityScale = Ball.gravityScale;

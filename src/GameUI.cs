@@ -126,7 +126,7 @@ public class GameUI : MonoBehaviour
 		return new Vector3(2.121f, 4.802f,0);
 	}
     private bool isSpeedUp;
-    private bool stauts;
+    private bool deadLineShown;
     public Canvas canvas;
     void Awake()
     {
@@ -285,21 +285,21 @@ public class GameUI : MonoBehaviour
 		SscoreLine_R.rectTransform.localPosition = new Vector3(961f, -65, 0);
 	}
 
-	void SpeedUp(bool _bool)
+	void SpeedUp(bool enable)
 	{
 		// Mode 2 never takes the timed speed-up; its speed comes from currentTimeSpeed instead.
 		if (ChangeMode.mode == 2)
 		{
 			return;
 		}
-		if (_bool)
+		if (enable)
 		{
 			StopCoroutine("Timer");
 			// Restarting the coroutine resets the 10 second delay on every true event.
 			StartCoroutine("Timer");
 
 		}
-		else if (!_bool)
+		else if (!enable)
 		{
 			StopCoroutine("Timer");
 			isSpeedUp = false;
@@ -324,26 +324,26 @@ public class GameUI : MonoBehaviour
 		S_tweener.Kill();
 		S_tweener = speedImg.GetComponent<CanvasGroup>().DOFade(0, 0.5f).SetLoops(-1, LoopType.Yoyo);
 	}
-	private void DeadAniAction(bool _bool, Vector3 position)
+	private void DeadAniAction(bool show, Vector3 position)
 	{
-		if (_bool)
+		if (show)
 		{
-			// stauts keeps repeated show or hide events from stacking yoyo tweens.
-			if (!stauts)
+			// deadLineShown keeps repeated show or hide events from stacking yoyo tweens.
+			if (!deadLineShown)
 			{
 				setPosition(position, deadLine.rectTransform);
 				deadLine.GetComponent<CanvasGroup>().alpha = 1;
 				D_tweener = deadLine.GetComponent<CanvasGroup>().DOFade(0, 0.5f).SetLoops(-1, LoopType.Yoyo);
-				stauts = true;
+				deadLineShown = true;
 			}
 		}
 		else
 		{
-			if (stauts)
+			if (deadLineShown)
 			{
 				D_tweener.Pause();
 				deadLine.GetComponent<CanvasGroup>().alpha = 0;
-				stauts = false;
+				deadLineShown = false;
 			}
 		}
 	}

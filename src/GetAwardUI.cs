@@ -18,7 +18,7 @@ public class GetAwardUI : MonoBehaviour
 	public Image diamond;
 	public Text diamondCount;
 	GoogleMobileAdsScript Gds;
-	private int r;
+	private int awardCount;
 
 	void Awake()
 	{
@@ -88,9 +88,9 @@ public class GetAwardUI : MonoBehaviour
 			getAnotherBtn.gameObject.SetActive(NetworkStatus.isNetworkStatus() && PlayerData.GetDayExtraAward() != DateTime.Now.Day);
 			VibratorCtrl.instance.playSound("奖励");
 			// The free reward is rolled on each opening.
-			r = UnityEngine.Random.Range(int.Parse(MyinfoData.getDiamondAwardConfigure().awardMin), int.Parse(MyinfoData.getDiamondAwardConfigure().awardMax));
-			diamondCount.text = "+" + r.ToString();
-			PlayerData.addDiamond(r);
+			awardCount = UnityEngine.Random.Range(int.Parse(MyinfoData.getDiamondAwardConfigure().awardMin), int.Parse(MyinfoData.getDiamondAwardConfigure().awardMax));
+			diamondCount.text = "+" + awardCount.ToString();
+			PlayerData.addDiamond(awardCount);
 			ZALNERIO.GA_Ctrl.GA_EVENT("SettlementScreen", "CoinWatchVideo", GameUI.Instance.score.Value);
 			canvasGroup.DOFade(1, 0.5f);
 			canvasGroup.blocksRaycasts = true;
@@ -118,9 +118,9 @@ public class GetAwardUI : MonoBehaviour
 				PlayerData.SetDayExtraAward(DateTime.Now.Day);
 				// Random.Range with ints leaves out the max, so awardMin 5 and awardMax 10 gives 5
 				// to 9.
-				r = UnityEngine.Random.Range(int.Parse(MyinfoData.getDiamondAwardConfigure().awardMin), int.Parse(MyinfoData.getDiamondAwardConfigure().awardMax));
-				diamondCount.text = "+" + r.ToString();
-				PlayerData.addDiamond(r);
+				awardCount = UnityEngine.Random.Range(int.Parse(MyinfoData.getDiamondAwardConfigure().awardMin), int.Parse(MyinfoData.getDiamondAwardConfigure().awardMax));
+				diamondCount.text = "+" + awardCount.ToString();
+				PlayerData.addDiamond(awardCount);
 			}
 			else
 			{
@@ -134,9 +134,9 @@ public class GetAwardUI : MonoBehaviour
 			if (istrue)
 			{
 				PlayerData.SetDayExtraAward(DateTime.Now.Day);
-				r = UnityEngine.Random.Range(int.Parse(MyinfoData.getDiamondAwardConfigure().awardMin), int.Parse(MyinfoData.getDiamondAwardConfigure().awardMax));
-				diamondCount.text = "+" + r.ToString();
-				PlayerData.addDiamond(r);
+				awardCount = UnityEngine.Random.Range(int.Parse(MyinfoData.getDiamondAwardConfigure().awardMin), int.Parse(MyinfoData.getDiamondAwardConfigure().awardMax));
+				diamondCount.text = "+" + awardCount.ToString();
+				PlayerData.addDiamond(awardCount);
 			}
 			else
 			{

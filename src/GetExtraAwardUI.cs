@@ -14,13 +14,13 @@ public class GetExtraAwardUI : MonoBehaviour
 	public Button returnBtn;
 	public Image diamond;
 	public Text diamondCount;
-	private int r;
+	private int extraCount;
 	void Awake()
 	{
 		// The int Range leaves out extraMax. The config text must parse as integers or Awake
 		// throws.
-		r = UnityEngine.Random.Range(int.Parse(MyinfoData.getDiamondAwardConfigure().extraMin), int.Parse(MyinfoData.getDiamondAwardConfigure().extraMax));
-		diamondCount.text = "+" + r.ToString();
+		extraCount = UnityEngine.Random.Range(int.Parse(MyinfoData.getDiamondAwardConfigure().extraMin), int.Parse(MyinfoData.getDiamondAwardConfigure().extraMax));
+		diamondCount.text = "+" + extraCount.ToString();
 	}
 	void Start()
 	{
@@ -42,8 +42,8 @@ public class GetExtraAwardUI : MonoBehaviour
 		if(type == UIProcess.getExtraAward)
 		{
 			VibratorCtrl.instance.playSound("奖励");
-			// Each getExtraAward event adds the same r again.
-			PlayerData.addDiamond(r);
+			// Each getExtraAward event adds the same extraCount again.
+			PlayerData.addDiamond(extraCount);
 			canvasGroup.DOFade(1, 0.5f);
 			canvasGroup.blocksRaycasts = true;
 			canvasGroup.interactable = true;

@@ -49,7 +49,7 @@ public class OverUI : MonoBehaviour {
 
 
 	GoogleMobileAdsScript Gds;
-	int q;
+	int shownScore;
 	bool aniScoreBool = false;
 
 	void init(){
@@ -126,25 +126,25 @@ public class OverUI : MonoBehaviour {
 		if (aniScoreBool){
 			// Counts by 1 up to 30, then by a thirtieth of the score; for a score of 300 that is
 			// 30 frames, then steps of 10.
-			if (q >= 30){
+			if (shownScore >= 30){
 				// With integer division, a score below 30 gives steps of 0, but the count never
 				// gets past the score anyway.
-				q += GameUI.Instance.score.Value / 30;
+				shownScore += GameUI.Instance.score.Value / 30;
 				VibratorCtrl.instance.playSound("刷分");
 			}
-			if (q < 30){
-				q++;
+			if (shownScore < 30){
+				shownScore++;
 				VibratorCtrl.instance.playSound("刷分");
 			}
-			curText.text = q.ToString();
+			curText.text = shownScore.ToString();
 			// When the count passes the score, the text snaps to the exact score and the count
 			// resets for the next round.
-			if (q >= GameUI.Instance.score.Value){
+			if (shownScore >= GameUI.Instance.score.Value){
 				VibratorCtrl.instance.playSound("刷分");
 				VibratorCtrl.instance.playSound("分数刷完");
 				curText.text = GameUI.Instance.score.Value.ToString();
 				aniScoreBool = false;
-				q = 0;
+				shownScore = 0;
 			}
 
 		}
@@ -410,11 +410,11 @@ public class OverUI : MonoBehaviour {
 		StartCoroutine("lightBackRotine");
 		StartCoroutine("waitStop");
 		// The ring drains over the same ten seconds that waitStop waits.
-		aniFrame_t = timeBg.DOFillAmount(0, 10);
+		aniFrame_t = timeBg.DOFillAmount(0, time);
 	}
 
 	IEnumerator waitStop(){
-		yield return new WaitForSeconds(10.0f);
+		yield return new WaitForSeconds(time);
 		
 		UIEvent.evtUICtrl.Invoke(UIProcess.award);
 		hide();

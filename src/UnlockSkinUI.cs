@@ -27,9 +27,9 @@ public class UnlockSkinUI : MonoBehaviour
 
 	public Tweener dot2;
 
-	private int r;
+	private int skinIndex;
 
-	private List<int> list;
+	private List<int> notOwnedSkins;
 
 	private void Awake()
 	{
@@ -41,15 +41,15 @@ public class UnlockSkinUI : MonoBehaviour
 		returnBtn.onClick.AddListener(delegate
 		{
 			VibratorCtrl.instance.playSound("点击");
-			// r has already been marked as owned when the screen opened; it is marked again here.
-			PlayerData.SetHasBallSkin(r);
+			// skinIndex has already been marked as owned when the screen opened; it is marked again here.
+			PlayerData.SetHasBallSkin(skinIndex);
 			UIEvent.evtUICtrl.Invoke(UIProcess.award);
 		});
 		chooseBtn.onClick.AddListener(delegate
 		{
 			VibratorCtrl.instance.playSound("点击");
-			PlayerData.SetCurBallSkin(r);
-			PlayerData.SetHasBallSkin(r);
+			PlayerData.SetCurBallSkin(skinIndex);
+			PlayerData.SetHasBallSkin(skinIndex);
 			UIEvent.evtUICtrl.Invoke(UIProcess.award);
 		});
 		UIEvent.evtUICtrl.AddListener(UIType);
@@ -79,13 +79,13 @@ public class UnlockSkinUI : MonoBehaviour
 		{
 			returnBtn.gameObject.SetActive(true);
 			chooseBtn.gameObject.SetActive(true);
-			list = PlayerData.getNotHasBallSkin();
+			notOwnedSkins = PlayerData.getNotHasBallSkin();
 			// The gift panel sells only while a skin is left, so the list is not empty. Values
 			// 0..999 modulo Count give a small bias when 1000 is not a multiple of Count.
-			r = list[Random.Range(0, 1000) % list.Count];
-			skinGift.sprite = PlayerData.Instance.ballSkinList[r];
+			skinIndex = notOwnedSkins[Random.Range(0, 1000) % notOwnedSkins.Count];
+			skinGift.sprite = PlayerData.Instance.ballSkinList[skinIndex];
 			// The skin is granted as soon as it is shown, even if neither button is pressed.
-			PlayerData.SetHasBallSkin(r);
+			PlayerData.SetHasBallSkin(skinIndex);
 			VibratorCtrl.instance.playSound("奖励");
 			show();
 		}
