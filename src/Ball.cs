@@ -87,7 +87,7 @@ public class Ball : MonoBehaviour
         
     }
 
-    private float curForce_nun = 1f;
+    private float curForce = 1f;
 
     void Start()
     {
@@ -241,9 +241,8 @@ public class Ball : MonoBehaviour
         //反弹方向取两次碰撞法线之和的方向
         if (collider_time <= 0.01f && last_collider != null && other != last_collider)
         {
-            Vector2 c = new Vector2(other.contacts[0].normal.x + last_collider.contacts[0].normal.x,
+            rebounceDirect = new Vector2(other.contacts[0].normal.x + last_collider.contacts[0].normal.x,
                 other.contacts[0].normal.y + last_collider.contacts[0].normal.y).normalized;
-            rebounceDirect = c;
         }
         collider_time = 0f;
         last_collider = other;
@@ -256,9 +255,9 @@ public class Ball : MonoBehaviour
             {
                 force_wallForce = forceMin;
             }
-            curForce_nun = force_wallForce;
+            curForce = force_wallForce;
             // Update clamps this to the speed cap on the next frame.
-            rigid.velocity = rebounceDirect * beginVelocity * curForce_nun * gravityScale;
+            rigid.velocity = rebounceDirect * beginVelocity * curForce * gravityScale;
         }
         else if (other.gameObject.layer == LayerCtrl.Instance.brickLayer)
         {
@@ -267,7 +266,7 @@ public class Ball : MonoBehaviour
             {
                 force_blockForce = forceMin;
             }
-            curForce_nun = force_blockForce;
+            curForce = force_blockForce;
             // Jitter pushes each axis further along its own sign. The result is not renormalised,
             // so speed changes too.
             if (count > deviationTurn)
@@ -292,7 +291,7 @@ public class Ball : MonoBehaviour
                 }
                 rebounceDirect = new Vector2(rebounceDirect.x + _deviationX, rebounceDirect.y + _deviationY);
             }
-            rigid.velocity = rebounceDirect * beginVelocity * curForce_nun * gravityScale;
+            rigid.velocity = rebounceDirect * beginVelocity * curForce * gravityScale;
         }
         // Counts only handled collisions and resets on every enable.
         count++;

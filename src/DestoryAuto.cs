@@ -35,7 +35,7 @@ public class DestoryAuto : MonoBehaviour
             item.Play();
         }
         born = true;
-        StartCoroutine(waitDestory());
+        StartCoroutine(waitDestroy());
     }
 
     // Update is called once per frame
@@ -43,7 +43,7 @@ public class DestoryAuto : MonoBehaviour
 		
 	}
 
-    IEnumerator waitDestory()
+    IEnumerator waitDestroy()
     {
         yield return new WaitForSeconds(0.5f);
         // The wait is scaled by Time.timeScale. This check skips despawning if the effect already

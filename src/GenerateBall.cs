@@ -15,7 +15,7 @@ public class GenerateBall : MonoBehaviour
     public static bool canMove = false;
     public static bool isInit = true, isBig = false;
 
-    private bool _bool , bool__; // 判断是否有球在场景中，如果有则不执行位置移动并生成,Init方法只执行一次的bool
+    private bool lastBallWaiting , awaitingInit; // 判断是否有球在场景中，如果有则不执行位置移动并生成,Init方法只执行一次的bool
     public static List<GameObject> gameObj = new List<GameObject>();
     public GameObject BallPerfab;
     public GameObject BlockPerfab_0, BlockPerfab_1, BlockPerfab_2, BlockPerfab_3;
@@ -55,12 +55,12 @@ public class GenerateBall : MonoBehaviour
     void Update()
     {
 
-        // When the field and the balls are both empty, the level is rebuilt; bool__ is cleared so
-        // that turn shifting can run again.
+        // When the field and the balls are both empty, the level is rebuilt; awaitingInit is cleared
+        // so that turn shifting can run again.
         if (gameObj.Count <= 0 && Ball.Balls.Count <= 0)
         {
             isInit = true;
-            bool__ = false;
+            awaitingInit = false;
             Init(); // 初始化函数
             ShootTriger._boolWait = true;
         }
@@ -68,17 +68,17 @@ public class GenerateBall : MonoBehaviour
         { // 判断当前场景中是否有球，有则不赋值位置
             if (canMove)
             {
-                // Only the last ball's layer decides _bool, because each pass of the loop
+                // Only the last ball's layer decides lastBallWaiting, because each pass of the loop
                 // overwrites it.
                 for (int i = 0; i < Ball.Balls.Count; i++)
                 {
                     if (Ball.Balls[i].MyLayer.Value == LayerCtrl.Instance.selectedProjectBallLayer || Ball.Balls[i].MyLayer.Value == LayerCtrl.Instance.waitShootballLayer)
                     {
-                        _bool = true;
+                        lastBallWaiting = true;
                     }
                     else
                     {
-                        _bool = false;
+                        lastBallWaiting = false;
                     }
                 }
 
@@ -86,10 +86,10 @@ public class GenerateBall : MonoBehaviour
             else
                 return;
 
-            if (_bool && canMove)
+            if (lastBallWaiting && canMove)
             {
-                // After a restart bool__ blocks the shift until Init has rebuilt the field.
-                if (bool__) return;
+                // After a restart awaitingInit blocks the shift until Init has rebuilt the field.
+                if (awaitingInit) return;
                 if (Block.dieBlock.Count > 0)
                 {// 当块进行消除，将播放此动画
                     // The list is iterated backwards because entries are removed from it during
@@ -127,32 +127,32 @@ public class GenerateBall : MonoBehaviour
 
 
     }
-    GameObject Random_block(out int _int)
+    GameObject Random_block(out int prefabIndex)
     {
         // Random.Range with ints excludes the upper bound, so the index is 0..3 and the 9999
         // fallback below is never reached.
         int index = Random.Range(0, 4);
         if (index == 0)
         {
-            _int = 0;
+            prefabIndex = 0;
             return BlockPerfab_0;
         }
         else if (index == 1)
         {
-            _int = 1;
+            prefabIndex = 1;
             return BlockPerfab_1;
         }
         else if (index == 2)
         {
-            _int = 2;
+            prefabIndex = 2;
             return BlockPerfab_2;
         }
         else if (index == 3)
         {
-            _int = 3;
+            prefabIndex = 3;
             return BlockPerfab_3;
         }
-        _int = 9999;
+        prefabIndex = 9999;
         return null;
     }
     void Init()
@@ -176,24 +176,24 @@ public class GenerateBall : MonoBehaviour
             type_length = 6;
         else if (type_length == 6)
             type_length = 5;
-        num = type_length;
+        freeColumns = type_length;
         prop_site_1 = 0;
         prop_site_2 = 0;
 
-        num_oneProp = Random.Range(1, 1000);
-        num_tweProp = Random.Range(1, 1000);
+        propRoll_1 = Random.Range(1, 1000);
+        propRoll_2 = Random.Range(1, 1000);
 
         // 生成道具1
-        if (num_oneProp < curPropOdds_1 * 1000)
+        if (propRoll_1 < curPropOdds_1 * 1000)
         {
 
             prop_site_1 = Random.Range(1, type_length + 1);
             point = GetBlockPosition.GetTypeLenth(prop_site_1, type_length);
             GameObject prop_0 = PoolManager.Pools["p"].Spawn(PropPerfab, point, Quaternion.identity).gameObject;
             gameObj.Add(prop_0);
-            --num;
+            --freeColumns;
             // 生成道具2
-            if (num_tweProp < curPropOdds_2 * 1000 && Ball.isOK())
+            if (propRoll_2 < curPropOdds_2 * 1000 && Ball.isOK())
             {
                 do
                 {
@@ -202,13 +202,13 @@ public class GenerateBall : MonoBehaviour
                 point = GetBlockPosition.GetTypeLenth(prop_site_2, type_length);
                 GameObject prop_1 = PoolManager.Pools["p"].Spawn(PropPerfab, point, Quaternion.identity).gameObject;
                 gameObj.Add(prop_1);
-                --num;
+                --freeColumns;
             }
         }
         //第一行方块
         int bigLineIndex = 0;
         int smallLineIndex = 0;
-        blockCount = Random.Range(1, num + 1);
+        blockCount = Random.Range(1, freeColumns + 1);
         List<int> siteList = new List<int>();
         for (int i = 1; i <= type_length; i++)
         {
@@ -221,9 +221,9 @@ public class GenerateBall : MonoBehaviour
         {
             siteList_index = Random.Range(0, siteList.Count);
             site = siteList[siteList_index];
-            GameObject block_0 = PoolManager.Pools["p"].Spawn(Random_block(out _index), GetBlockPosition.GetTypeLenth(site, type_length), Quaternion.identity).gameObject;
+            GameObject block_0 = PoolManager.Pools["p"].Spawn(Random_block(out blockIndex), GetBlockPosition.GetTypeLenth(site, type_length), Quaternion.identity).gameObject;
             _block = block_0.GetComponent<Block>();
-            _block.index = _index;
+            _block.index = blockIndex;
             _block.init(BlockType.block, 0, 0);
             gameObj.Add(block_0);
             siteList.RemoveAt(siteList_index);
@@ -239,21 +239,21 @@ public class GenerateBall : MonoBehaviour
             type_length = 6;
         else if (type_length == 6)
             type_length = 5;
-        num = type_length;
+        freeColumns = type_length;
         prop_site_1 = 0;
         prop_site_2 = 0;
 
-        num_oneProp = Random.Range(1, 1000);
-        num_tweProp = Random.Range(1, 1000);
-        if (num_oneProp < curPropOdds_1 * 1000)
+        propRoll_1 = Random.Range(1, 1000);
+        propRoll_2 = Random.Range(1, 1000);
+        if (propRoll_1 < curPropOdds_1 * 1000)
         {
 
             prop_site_1 = Random.Range(1, type_length + 1);
             point = GetBlockPosition.GetTypeLenth(prop_site_1, type_length);
             GameObject prop_0 = PoolManager.Pools["p"].Spawn(PropPerfab, point, Quaternion.identity).gameObject;
             gameObj.Add(prop_0);
-            --num;
-            if (num_tweProp < curPropOdds_2 * 1000 && Ball.isOK())
+            --freeColumns;
+            if (propRoll_2 < curPropOdds_2 * 1000 && Ball.isOK())
             {
                 do
                 {
@@ -262,10 +262,10 @@ public class GenerateBall : MonoBehaviour
                 point = GetBlockPosition.GetTypeLenth(prop_site_2, type_length);
                 GameObject prop_1 = PoolManager.Pools["p"].Spawn(PropPerfab, point, Quaternion.identity).gameObject;
                 gameObj.Add(prop_1);
-                --num;
+                --freeColumns;
             }
         }
-        blockCount = Random.Range(1, num + 1);
+        blockCount = Random.Range(1, freeColumns + 1);
         siteList = new List<int>();
         for (int i = 1; i <= type_length; i++)
         {
@@ -278,9 +278,9 @@ public class GenerateBall : MonoBehaviour
         {
             siteList_index = Random.Range(0, siteList.Count);
             site = siteList[siteList_index];
-            GameObject block_0 = PoolManager.Pools["p"].Spawn(Random_block(out _index), GetBlockPosition.GetTypeLenth(site, type_length), Quaternion.identity).gameObject;
+            GameObject block_0 = PoolManager.Pools["p"].Spawn(Random_block(out blockIndex), GetBlockPosition.GetTypeLenth(site, type_length), Quaternion.identity).gameObject;
             _block = block_0.GetComponent<Block>();
-            _block.index = _index;
+            _block.index = blockIndex;
             _block.init(BlockType.block, 0, 0);
             gameObj.Add(block_0);
             siteList.RemoveAt(siteList_index);
@@ -371,21 +371,21 @@ public class GenerateBall : MonoBehaviour
         }
 
         // 道具
-        num = type_length;        
-        num_oneProp = Random.Range(1, 1000);
-        num_tweProp = Random.Range(1, 1000);
+        freeColumns = type_length;        
+        propRoll_1 = Random.Range(1, 1000);
+        propRoll_2 = Random.Range(1, 1000);
         prop_site_1 = 0;
         prop_site_2 = 0;
         // 生成道具1
-        if (num_oneProp < curPropOdds_1 * 1000)
+        if (propRoll_1 < curPropOdds_1 * 1000)
         {
             prop_site_1 = Random.Range(1, type_length + 1);
             point = GetBlockPosition.GetTypeLenth(prop_site_1, type_length);
             GameObject prop_0 = PoolManager.Pools["p"].Spawn(PropPerfab, point, Quaternion.identity).gameObject;
             gameObj.Add(prop_0);
-            --num;
+            --freeColumns;
             // 生成道具2
-            if (num_tweProp < curPropOdds_2 * 1000 && Ball.isOK())
+            if (propRoll_2 < curPropOdds_2 * 1000 && Ball.isOK())
             {
                 do
                 {
@@ -394,7 +394,7 @@ public class GenerateBall : MonoBehaviour
                 point = GetBlockPosition.GetTypeLenth(prop_site_2, type_length);
                 GameObject prop_1 = PoolManager.Pools["p"].Spawn(PropPerfab, point, Quaternion.identity).gameObject;
                 gameObj.Add(prop_1);
-                --num;
+                --freeColumns;
             }
         }
 
@@ -402,7 +402,7 @@ public class GenerateBall : MonoBehaviour
 
         if (currentLineNum == bigLineNum)
         {
-            MyinfoData.getBigBoxInfo(currentLineNum, (int)GameUI.Instance.score.Value, out line, out bigBoxLineNum, out bigAddBallNum, out bigReduceNum);
+            MyinfoData.getBigBoxInfo(currentLineNum, GameUI.Instance.score.Value, out line, out bigBoxLineNum, out bigAddBallNum, out bigReduceNum);
             bigLineNum += line;
             bigBoxLineNum = currentLineNum + bigBoxLineNum;
         }
@@ -410,7 +410,7 @@ public class GenerateBall : MonoBehaviour
         if (currentLineNum == smallLineNum)
         {
 
-            MyinfoData.getSmallBoxInfo(currentLineNum, (int)GameUI.Instance.score.Value, out line, out smallBoxLineNum, out smallAddBallNum, out smallReduceNum);        
+            MyinfoData.getSmallBoxInfo(currentLineNum, GameUI.Instance.score.Value, out line, out smallBoxLineNum, out smallAddBallNum, out smallReduceNum);        
 
             smallLineNum += line;
             smallBoxLineNum = currentLineNum + smallBoxLineNum;
@@ -422,7 +422,7 @@ public class GenerateBall : MonoBehaviour
         // Each box placed takes one column away from the block budget.
         if (bigSite != 0)
         {
-            num--;
+            freeColumns--;
         }
 
         int smallSite;
@@ -430,14 +430,14 @@ public class GenerateBall : MonoBehaviour
 
         if (smallSite != 0)
         {
-            num--;
+            freeColumns--;
         }
 
         
 
-        // There is always at least one block. num must be 1 or more; if props and boxes use every
-        // column, Random.Range(1, 1) returns 1 and siteList can be empty, so indexing it fails.
-        blockCount = Random.Range(1, num + 1);
+        // There is always at least one block. freeColumns must be 1 or more; if props and boxes use
+        // every column, Random.Range(1, 1) returns 1 and siteList can be empty, so indexing it fails.
+        blockCount = Random.Range(1, freeColumns + 1);
 
         List<int> siteList = new List<int>();
         for (int i = 1; i <= type_length; i++)
@@ -452,9 +452,9 @@ public class GenerateBall : MonoBehaviour
         {
             siteList_index = Random.Range(0, siteList.Count);
             site = siteList[siteList_index];
-            GameObject block_0 = PoolManager.Pools["p"].Spawn(Random_block(out _index), GetBlockPosition.GetTypeLenth(site, type_length), Quaternion.identity).gameObject;
+            GameObject block_0 = PoolManager.Pools["p"].Spawn(Random_block(out blockIndex), GetBlockPosition.GetTypeLenth(site, type_length), Quaternion.identity).gameObject;
             _block = block_0.GetComponent<Block>();
-            _block.index = _index;
+            _block.index = blockIndex;
             _block.init(BlockType.block, 0, 0);
             gameObj.Add(block_0);
             siteList.RemoveAt(siteList_index);
@@ -464,22 +464,22 @@ public class GenerateBall : MonoBehaviour
         canMove = false;
     }
 
-    bool Random_1000(float _float, int _int)
+    bool Random_1000(float odds, int divisor)
     {
         int index = Random.Range(1, 1000);
-        // Random_1000 succeeds when the roll is below 1000 * _float / _int; for example, 0.5 / 2
+        // Random_1000 succeeds when the roll is below 1000 * odds / divisor; for example, 0.5 / 2
         // succeeds on rolls 1..249.
-        if (index < 1000 * _float / _int)
+        if (index < 1000 * odds / divisor)
         {
             return true;
         }
         return false;
     }
 
-    int num, blockCount, num_oneProp, num_tweProp;
+    int freeColumns, blockCount, propRoll_1, propRoll_2;
     int prop_site_1, prop_site_2, site, siteList_index;
     float curPropOdds_1, curPropOdds_2;
-    int _index;
+    int blockIndex;
 
     void clearObject()
     {
@@ -554,7 +554,7 @@ public class GenerateBall : MonoBehaviour
         {
             case GameProcess.init: // 回到首页
             case GameProcess.restart: // 重开
-                bool__ = true;
+                awaitingInit = true;
                 isInit = false;
                 clearObject();
                 initBallChance();
@@ -839,7 +839,7 @@ public class GenerateBall : MonoBehaviour
         maxAttack = 0;
         // The -10 start means any real block height will replace it; when there are no blocks,
         // getMaxLine receives -10.
-        float _maxLine = -10.0f;
+        float maxY = -10.0f;
 
         foreach (var ball in Ball.Balls)
         {
@@ -854,9 +854,9 @@ public class GenerateBall : MonoBehaviour
                 // included.
                 if (block1.getCount() >= maxAttack)
                     maxAttack = block1.getCount();
-                if (blockObject.transform.position.y >= _maxLine)
+                if (blockObject.transform.position.y >= maxY)
                 {                                                             
-                    _maxLine = blockObject.transform.position.y;
+                    maxY = blockObject.transform.position.y;
                 }
 
                 if (GetBlockPosition.getCurrentLine(blockObject.transform.position.y, GetBlockPosition.line7))
@@ -887,7 +887,7 @@ public class GenerateBall : MonoBehaviour
             }
         }
 
-        maxLine = GetBlockPosition.getMaxLine(_maxLine);
+        maxLine = GetBlockPosition.getMaxLine(maxY);
     }
 
     private void boxAnimaCallback(BoxInfo info)

@@ -27,12 +27,12 @@ public class MainUI : MonoBehaviour{
             // On resume, if any MainUI-tagged panel is fully shown and takes input, the method
             // returns early and isAds keeps its value.
             if( !GoogleMobileAdsScript.isAds){
-                GameObject[] go = GameObject.FindGameObjectsWithTag("MainUI");
+                GameObject[] panels = GameObject.FindGameObjectsWithTag("MainUI");
 
-                for (int i = 0; i < go.Length; i++){
-                    if( go[i].GetComponent<CanvasGroup>().alpha == 1 && 
-                        go[i].GetComponent<CanvasGroup>().interactable &&
-                        go[i].GetComponent<CanvasGroup>().blocksRaycasts )
+                for (int i = 0; i < panels.Length; i++){
+                    if( panels[i].GetComponent<CanvasGroup>().alpha == 1 && 
+                        panels[i].GetComponent<CanvasGroup>().interactable &&
+                        panels[i].GetComponent<CanvasGroup>().blocksRaycasts )
                     {
                         return;
                     }
