@@ -98,10 +98,10 @@ public class AdMgr : MonoBehaviour
     IEnumerator LoadProcess(string url)
     {
         Debug.Log("请求服务器信息:" + url);
-        WWW newUrl = new WWW(url);
-        yield return newUrl;
+        WWW request = new WWW(url);
+        yield return request;
 
-        String configStr = newUrl.text;
+        String configStr = request.text;
         Debug.Log("AD Config content:" + configStr);
         try {
             //解析
@@ -119,7 +119,6 @@ public class AdMgr : MonoBehaviour
             BannerStartShow = appConfig[BannerStartShow_Key].AsInt;
             NoAdsInterval = appConfig[NoAdsInterval_Key].AsInt;
 
-            JSONNode jsonDataCountryCode = JSONNode.Parse(configStr);
             JSONNode jsonCountryCode = jsonData[HwCountryCode_Key];
             // 国家代码
             if (string.Empty != jsonCountryCode) 
@@ -312,7 +311,7 @@ public bool isInterADLoaded
         }
     }
 
-    public void setHighOpinion(int bastScore)
+    public void setHighOpinion(int bestScore)
     {
 		GA_Ctrl.GA_EVENT("RateScreen", "Show", 1);
 
@@ -327,15 +326,15 @@ public bool isInterADLoaded
         Application.OpenURL("market://details?id=com.example.pinball");
     }
 
-    private void setHightOpinionValue(bool istrue, int bastScore)
+    private void setHighOpinionValue(bool istrue, int bestScore)
     {
         if (istrue)
         {
-            GA_Ctrl.GA_EVENT("RateScreen", "YesBtn", bastScore);
+            GA_Ctrl.GA_EVENT("RateScreen", "YesBtn", bestScore);
         }
         else
         {
-            GA_Ctrl.GA_EVENT("RateScreen", "NoBtn", bastScore);
+            GA_Ctrl.GA_EVENT("RateScreen", "NoBtn", bestScore);
         }
     }
 }

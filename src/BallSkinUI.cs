@@ -93,8 +93,8 @@ public class BallSkinUI : MonoBehaviour
     public void Drog()
     {
 
-        float gridbeginX = gridLayoutPanel.transform.localPosition.x;
-        float chooseBall = Mathf.Round(Mathf.Abs(gridbeginX - beginX) / oneTimesX);
+        float gridX = gridLayoutPanel.transform.localPosition.x;
+        float chooseBall = Mathf.Round(Mathf.Abs(gridX - beginX) / oneTimesX);
 
 
 
@@ -133,19 +133,19 @@ public class BallSkinUI : MonoBehaviour
     void Roll()
     {
 
-        float gridbeginX = gridLayoutPanel.transform.localPosition.x;
-        float chooseBall = Mathf.Round(Mathf.Abs(gridbeginX - beginX) / oneTimesX);
+        float gridX = gridLayoutPanel.transform.localPosition.x;
+        float chooseBall = Mathf.Round(Mathf.Abs(gridX - beginX) / oneTimesX);
         // Leftover offset past the nearest slot; the panel is tweened by it to snap onto a slot.
-        float balldeltaX = Mathf.Abs(gridbeginX - beginX) - chooseBall * oneTimesX;
+        float balldeltaX = Mathf.Abs(gridX - beginX) - chooseBall * oneTimesX;
 
 
         if (Mathf.Abs(balldeltaX) < oneTimesX / 2)
         {
-            gridLayoutPanel.transform.DOLocalMoveX(gridbeginX + balldeltaX, 0.5f);
+            gridLayoutPanel.transform.DOLocalMoveX(gridX + balldeltaX, 0.5f);
         }
         else if (Mathf.Abs(balldeltaX) > oneTimesX / 2)
         {
-            gridLayoutPanel.transform.DOLocalMoveX(gridbeginX - balldeltaX, 0.5f);
+            gridLayoutPanel.transform.DOLocalMoveX(gridX - balldeltaX, 0.5f);
         }
 
 

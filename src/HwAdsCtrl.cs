@@ -173,7 +173,7 @@ internal static class HwAdsCtrl
         {
             // The interstitial is a scene component, so one must exist in the scene or the next
             // line throws.
-            _interstitialAd = UnityEngine.Object.FindObjectOfType<HwInterstitialAd>() as HwInterstitialAd;
+            _interstitialAd = UnityEngine.Object.FindObjectOfType<HwInterstitialAd>();
             _interstitialAd.adUnitid = adUnit;
             _interstitialAd.Init();
         }
@@ -192,7 +192,7 @@ internal static class HwAdsCtrl
         else
         {
             // The rewarded ad is also found in the scene and must already be present.
-            _rewardedVideoAd = UnityEngine.Object.FindObjectOfType<HwRewardedVideoAd>() as HwRewardedVideoAd;
+            _rewardedVideoAd = UnityEngine.Object.FindObjectOfType<HwRewardedVideoAd>();
             _rewardedVideoAd.adUnitid = adUnit;
            
             _rewardedVideoAd.Init();

@@ -86,7 +86,6 @@ public class NetWorkOnUICtrl : MonoBehaviour {
         // Waits one frame so the screen is shown before the first check.
         yield return null;
 
-        var curTime = Time.realtimeSinceStartup;
         while (time < 5.0f)
         {
             // Multiplying by timeScale counts slower when the game is slowed and never advances at

@@ -253,29 +253,28 @@ public class VipUICtrl : MonoBehaviour {
 	/// open.
 	/// </summary>
 	void initContent () {
-		Vector2 vector2 = Vector2.zero;
-		vector2 = contentRect.sizeDelta;
-		vector2.y = 800f;
+		Vector2 size = contentRect.sizeDelta;
+		size.y = 800f;
 
 		switch (PlayerData.Instance.CurrentLanguage.Value) {
 		case Language.CNSimple:
-			vector2.y = 800f;
+			size.y = 800f;
 			break;
 		case Language.CNTrad:
-			vector2.y = 800f;
+			size.y = 800f;
 			break;
 		case Language.English:
-			vector2.y = 800f;
+			size.y = 800f;
 			break;
 		case Language.Japanese:
-			vector2.y = 800f;
+			size.y = 800f;
 			break;
 		case Language.German:
 			break;
 		case Language.Swedish:
 			break;
 		case Language.Korean:
-			vector2.y = 800f;
+			size.y = 800f;
 			break;
 		case Language.Danish:
 			break;
@@ -293,7 +292,7 @@ public class VipUICtrl : MonoBehaviour {
 			break;
 		}
 
-		contentRect.sizeDelta = vector2;
+		contentRect.sizeDelta = size;
 		contentRect.anchoredPosition = new Vector2 (0f, -800f);
 	}
 
